@@ -1,0 +1,30 @@
+using System;
+using System.Windows.Forms;
+using Utility;
+using PlatForm;
+using LANNOTRA;
+
+namespace LANNOTRA
+{
+	public class I8KDIO : IPlugin
+	{
+		public void Execute(CIO io, bool ifOffline)
+		{
+            try
+            {
+                frm8KDIO setIO = new frm8KDIO(io);
+                if (setIO.ShowDialog() == DialogResult.OK)
+                {
+                    setIO.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
+                }
+                // ShowDialog does not dispose the form, so it is released here.
+                setIO.Dispose();
+            }
+            catch (Exception ex)
+            {
+                // Failures while building or showing the form are reported with the module ID.
+                EventCenter.Raise(io.module.ID + " Load Form Failed", ex.Message);
+            }
+		}
+	}
+}

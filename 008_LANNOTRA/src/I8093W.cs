@@ -1,0 +1,37 @@
+using System;
+using System.Windows.Forms;
+using LANNOTRA;
+
+namespace LANNOTRA
+{
+    public class I8093W : IPlugin
+    {
+        public I8093W()
+        {
+        }
+
+        #region IPlugin 成员
+
+        public void Execute(LANNOTRA.CIO io, bool ifOffline)
+        {
+            try
+            {
+                frmI8093W frmDemo = new frmI8093W(io);
+                if (frmDemo.ShowDialog() == DialogResult.OK)
+                {
+                    frmDemo.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
+                }
+                // A form shown with ShowDialog is not disposed on close.
+                frmDemo.Dispose();
+            }
+            catch (Exception ex)
+            {
+                // Errors, including from the form's constructor, go to EventCenter, not the
+                // caller.
+                EventCenter.Raise(io.module.ID + " Load Form Failed", ex.Message);
+            }
+        }
+
+        #endregion
+    }
+}
