@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;
 using System.Threading;
-using Util;
 
 using System.Net.Sockets;
 using System.IO.Ports;

@@ -334,10 +334,10 @@ public class ClientInterface : System.Collections.CollectionBase
 	}
 
 	// 通訊介面的型態
-    public enum InterfaceType : short
+    public enum EInterface : short
 	{
-		COMPORT = 0,
-		TCP = 1
+		COM = 0,
+		TCPIP = 1
 	}
 	
     public enum ErrorCode:int
