@@ -328,7 +328,14 @@ namespace LANNOTRA
                 client = GetClient((short)EInterface.COM, port);
                 if (client != null)
                 {
-                    client._IOPort.ParityReplace = (byte)'F';
+                    try
+                    {
+                        client._IOPort.ParityReplace = (byte)'F';
+                    }
+                    catch (NotImplementedException)
+                    {
+                        // not every runtime has ParityReplace; the format is set all the same
+                    }
                     client._IOPort.DataBits = databit;
 
                     if (stopbit == (byte)EStopBit.One)

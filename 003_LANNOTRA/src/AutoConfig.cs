@@ -74,6 +74,7 @@ namespace LANNOTRA
                     for (byte slot = 0; slot < 8; slot++)
                     {
                         CIO io = new CIO();
+                        idString = string.Empty;
                         Platform.ChangeToSlot(slot);
                         result = Protocol.GetModuleName(slot, ref io);
                         if (result == 0)
