@@ -1,6 +1,6 @@
 // STAND-IN for the controller's platform library (a device, not rebuilt here): platform ID,
 // slot count, slot selection and the parallel-bus cards' DI/DO, simulated from modules.conf.
-// The selected slot is written to the file COM0.slot in the working directory, where the
+// The selected slot is written to the file slot.sel in the working directory, where the
 // serial modules' stand-in (modsim.py) reads it.
 using System;
 using System.Collections.Generic;
@@ -50,7 +50,9 @@ public static class Platform
     // selects the slot; the plug-and-play ID of a parallel-bus card there, else ""
     public static string ChangeToSlot(byte slot)
     {
-        File.WriteAllText("COM0.slot", slot.ToString());
+        // the bus settles: bytes already sent reach the slot selected before
+        System.Threading.Thread.Sleep(30);
+        File.WriteAllText("slot.sel", slot.ToString());
         string[] card = Card(slot);
         return (card != null && card[2].StartsWith("80")) ? card[2] : "";
     }

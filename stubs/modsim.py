@@ -3,7 +3,7 @@
 
 Makes one pseudo-terminal per port and links it as COM0 and COM1 in the given directory, where
 the program opens "COM" + n. COM0 is the backplane bus: the serial-bus card in the slot that
-Platform.ChangeToSlot selected (the file COM0.slot) answers DCON at address 00. COM1 is an RS-485
+Platform.ChangeToSlot selected (the file slot.sel) answers DCON at address 00. COM1 is an RS-485
 line with the modules of modules.conf. A module answers only at its own baud rate and line format
 (read with termios on the master side), DCON with or without checksum, Modbus RTU (CRC) or ASCII
 (LRC) with function 0x46. Usage: modsim.py DIRECTORY [CONF]
@@ -137,7 +137,7 @@ class Port:
             return []
         if self.number == 0:
             try:
-                slot = int(open(os.path.join(self.directory, 'COM0.slot')).read())
+                slot = int(open(os.path.join(self.directory, 'slot.sel')).read())
             except (OSError, ValueError):
                 return []
             card = cards.get(slot)

@@ -14,5 +14,5 @@ for i in $(seq 50); do [ -e "$dir/COM1" ] && break; sleep 0.1; done
 (cd "$dir" && LD_PRELOAD="$stubs/obj/ptyfix.so" MONO_IOMAP=all "$@")
 rc=$?
 kill $sim
-rm -f "$dir/COM0" "$dir/COM1" "$dir/COM0.slot"
+rm -f "$dir/COM0" "$dir/COM1" "$dir/slot.sel"
 exit $rc

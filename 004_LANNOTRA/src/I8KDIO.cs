@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Utility;
-using PlatForm;
 using LANNOTRA;
 
 namespace LANNOTRA

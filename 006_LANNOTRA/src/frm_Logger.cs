@@ -132,7 +132,14 @@ namespace LANNOTRA
                 cboClientPort.SelectedIndex = 0;
             }
 
-            foreach (string s in SerialPort.GetPortNames())
+            string[] portNames = SerialPort.GetPortNames();
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // Mono lists device paths here; IOAPI opens "COM" + n in the working directory
+                portNames = Array.ConvertAll(Directory.GetFileSystemEntries(".", "COM*"), Path.GetFileName);
+                Array.Sort(portNames);
+            }
+            foreach (string s in portNames)
             {
                 cboComport.Items.Add(s);
             }
@@ -211,7 +218,7 @@ namespace LANNOTRA
                 temp.io.slotLocate = -1;
                 // In address mode the text is parsed as hexadecimal; in slot mode it is parsed as
                 // decimal.
-                temp.io.netAddress = Convert.ToInt16(txtAA.Text,16);
+                temp.io.netAddress = Convert.ToInt16(txtAA.Text.TrimEnd('h'),16);
             }
             // Combo index 2 (ASCII) maps to the constant 3. Indexes 0 and 1 equal the DCON and RTU
             // constants.

@@ -1,0 +1,198 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using LANNOTRA;
+using Xunit;
+
+namespace LANNOTRA.Tests
+{
+    // The plug-in windows under Xvfb, driven through their controls, with the stand-ins.
+    public class PluginTests : IDisposable
+    {
+        public PluginTests()
+        {
+            Utility.Init();
+        }
+
+        public void Dispose()
+        {
+            IOAPI.removeInterface(0, 0);
+            IOAPI.removeInterface(0, 1);
+        }
+
+        // lets the window's timers and events run for a while
+        internal static void Pump(int milliseconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < milliseconds)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        internal static T Find<T>(Control form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true)[0];
+        }
+
+        // what a mouse click on the control does
+        internal static void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+        }
+
+        internal static CIO Card(short slot, string id)
+        {
+            CIO io = new CIO();
+            io.module.ID = id;
+            io.slotLocate = slot;
+            Document.LoadModuleINI(id, ref io);
+            return io;
+        }
+
+        [Fact]
+        public void DigitalIODialogShowsInputsAndTogglesOutputs()
+        {
+            using (frm8KDIO form = new frm8KDIO(Card(0, "8055")))
+            {
+                form.Show();
+                Pump(300);
+                Assert.Equal("000000A5", Find<Label>(form, "lbDIValue").Text);
+                Assert.Equal(System.Drawing.Color.Black, Find<Label>(form, "DI1").BackColor);
+                Assert.NotEqual(System.Drawing.Color.Black, Find<Label>(form, "DI2").BackColor);
+
+                CheckBox do3 = Find<CheckBox>(form, "DO3");
+                Click(do3);
+                Assert.Equal(8u, Platform.i8KReadDO(0));
+                Pump(300);
+                Assert.Equal("00000008h", Find<Label>(form, "lbDOValue").Text);
+                Assert.True(do3.Checked);
+                Click(do3);
+                Assert.Equal(0u, Platform.i8KReadDO(0));
+                form.Close();
+            }
+        }
+
+        // runs an action from the window's message loop after a while (a modal loop or a
+        // dialog blocks the caller meanwhile)
+        internal static void After(int milliseconds, Action action)
+        {
+            Timer timer = new Timer();
+            timer.Interval = milliseconds;
+            timer.Tick += (sender, e) => { timer.Stop(); action(); };
+            timer.Start();
+        }
+
+        // types a file name into the open file dialog and presses its Save/Open button
+        internal static void AnswerFileDialog(string fileName)
+        {
+            foreach (Form dialog in Application.OpenForms)
+            {
+                foreach (Control control in dialog.Controls)
+                {
+                    if (control is ComboBox && ((ComboBox)control).DropDownStyle == ComboBoxStyle.DropDown)
+                    {
+                        control.Text = fileName;
+                    }
+                }
+                foreach (Control control in dialog.Controls)
+                {
+                    if (control is Button && (control.Text == "Save" || control.Text == "Open"))
+                    {
+                        ((Button)control).PerformClick();
+                        return;
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void LoggerPollsComparesAndWritesItsReport()
+        {
+            Utility.sOption = new SearchComportOption();
+            Utility.sOption.startAddress = 1;
+            Utility.sOption.endAddress = 1;
+            Utility.sOption.baudrate.RemoveAt(1);
+            Assert.True(Utility.OpenCom(1));
+            Utility.SearchComport();
+            string report = FileUtil.GetAppPath() + "Logger_Report";
+            if (Directory.Exists(report))
+            {
+                Directory.Delete(report, true);
+            }
+
+            frm_Logger form = new frm_Logger();
+            try
+            {
+                form.Show();
+                Pump(100);
+                Assert.Equal(new object[] { "COM0", "COM1" }, new System.Collections.ArrayList(Find<ComboBox>(form, "cboComport").Items).ToArray());
+                // prefill from the module found on COM1
+                Find<ComboBox>(form, "cboClientPort").SelectedIndex = 0;
+                Find<ListBox>(form, "lstID").SelectedIndex = 0;
+                Assert.Equal("COM1", Find<ComboBox>(form, "cboComport").Text);
+                Assert.Equal("$01M", Find<TextBox>(form, "txtSendCmd").Text);
+                TextBox compare = Find<TextBox>(form, "txtCmpResponse");
+                Assert.Equal("!017017", compare.Text);
+                Button add = Find<Button>(form, "btnAdd");
+                Click(add);
+                compare.Text = "!0170";
+                Click(add);
+                Find<ComboBox>(form, "cboCmpMode").SelectedIndex = 1;
+                Click(add);
+                Find<TextBox>(form, "txtAA").Text = "05";
+                Find<TextBox>(form, "txtSendCmd").Text = "$05M";
+                Click(add);
+                Assert.Equal(4, Find<ListBox>(form, "lstCmd").Items.Count);
+
+                Find<CheckBox>(form, "ckLogToFile").Checked = true;
+                After(1000, () => Click(Find<Button>(form, "btnStop")));
+                Click(Find<Button>(form, "btnStart"));
+
+                ListView lv = Find<ListView>(form, "LV");
+                Assert.Equal("!017017", lv.Items[0].SubItems[2].Text);
+                Assert.Equal("True", lv.Items[0].SubItems[5].Text);
+                Assert.NotEqual("0", lv.Items[0].SubItems[6].Text);
+                Assert.Equal("0", lv.Items[0].SubItems[7].Text);
+                Assert.Equal("False", lv.Items[1].SubItems[5].Text);
+                Assert.NotEqual("0", lv.Items[1].SubItems[7].Text);
+                Assert.Equal("True", lv.Items[2].SubItems[5].Text);
+                Assert.Equal("Timeout Error", lv.Items[3].SubItems[2].Text);
+                Assert.Equal("0", lv.Items[3].SubItems[7].Text);
+                // every pass sends each command once: as many timeouts as compare errors
+                Assert.Equal(lv.Items[1].SubItems[7].Text, lv.Items[3].SubItems[8].Text);
+
+                string[] files = Directory.GetFiles(report, "Logger_*.csv");
+                Assert.Single(files);
+                string[] lines = File.ReadAllLines(files[0]);
+                Assert.StartsWith("Time,CmdIndex,COM,Command,Response", lines[0]);
+                Assert.Contains(lines, line => line.Contains(",0,COM1,$01M,!017017,!017017,"));
+
+                // save the list, then load it back, through the file dialogs
+                string saved = FileUtil.GetAppPath() + "commands.csv";
+                File.Delete(saved);
+                After(500, () => AnswerFileDialog(saved));
+                Click(Find<Button>(form, "btnSave"));
+                Assert.Equal(5, File.ReadAllLines(saved).Length);
+                After(500, () => AnswerFileDialog(saved));
+                Click(Find<Button>(form, "btnLoad"));
+                ListBox commands = Find<ListBox>(form, "lstCmd");
+                Assert.Equal(4, commands.Items.Count);
+                commands.SelectedIndex = 3;
+                Assert.Equal("$05M", Find<TextBox>(form, "txtSendCmd").Text);
+                Assert.Equal("05h", Find<TextBox>(form, "txtAA").Text);
+                Assert.Equal(1, Find<ComboBox>(form, "cboCmpMode").SelectedIndex);
+            }
+            finally
+            {
+                form.Close();
+                form.Dispose();
+                // its handlers stay on EventCenter: no message boxes from a closed window
+                typeof(frm_Logger).GetField("activated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            }
+        }
+    }
+}
