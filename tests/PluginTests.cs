@@ -194,5 +194,43 @@ namespace LANNOTRA.Tests
                 typeof(frm_Logger).GetField("activated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             }
         }
+
+        [Fact]
+        public void EncoderDialogSetsAndPollsTheCard()
+        {
+            // on a slot without the card nothing is read and polling stays off
+            using (frmI8093W empty = new frmI8093W(Card(5, "8093W")))
+            {
+                empty.Show();
+                Find<TextBox>(empty, "txtCH00").Text = "-";
+                Pump(300);
+                Assert.Equal("", Find<TextBox>(empty, "txtLibVer").Text);
+                Assert.Equal("-", Find<TextBox>(empty, "txtCH00").Text);
+                empty.Close();
+            }
+            using (frmI8093W form = new frmI8093W(Card(2, "8093W")))
+            {
+                form.Show();
+                Assert.NotNull(form.Icon);
+                Assert.Equal("0100", Find<TextBox>(form, "txtLibVer").Text);
+                Assert.Equal("0103", Find<TextBox>(form, "txtFirmware").Text);
+                Find<TextBox>(form, "txtPreset1").Text = "500";
+                Click(Find<Button>(form, "cmdPreset1"));
+                Pump(300);
+                Assert.Equal("500", Find<TextBox>(form, "txtCH01").Text);
+
+                CheckBox xor = Find<CheckBox>(form, "ckXOR2");
+                Click(xor);
+                int status = 0;
+                pac8093WNet.pac8093W.ReadXor(2, 2, ref status);
+                Assert.Equal(1, status);
+                Assert.True(xor.Checked);
+
+                Find<ComboBox>(form, "cboMode").SelectedIndex = 3;
+                Pump(300);
+                Assert.Equal("0", Find<TextBox>(form, "txtCH01").Text);
+                form.Close();
+            }
+        }
     }
 }
