@@ -232,5 +232,31 @@ namespace LANNOTRA.Tests
                 form.Close();
             }
         }
+
+        [Fact]
+        public void PwmDialogSetsStartsAndShowsChannels()
+        {
+            using (IOModule.frmI8088W empty = new IOModule.frmI8088W(Card(5, "8088W")))
+            {
+                empty.Show();
+                Pump(300);
+                Assert.Equal("", Find<TextBox>(empty, "txtLibVer").Text);
+                Assert.Equal("", Find<Label>(empty, "State0").Text);
+                empty.Close();
+            }
+            using (IOModule.frmI8088W form = new IOModule.frmI8088W(Card(1, "8088W")))
+            {
+                form.Show();
+                Assert.Equal("0102", Find<TextBox>(form, "txtFirmware").Text);
+                Find<TextBox>(form, "Freq2").Text = "2000";
+                Find<TextBox>(form, "Duty2").Text = "25";
+                Click(Find<Button>(form, "Set2"));
+                Click(Find<CheckBox>(form, "Start2"));
+                Pump(300);
+                Assert.Equal("2000 Hz, 25 %, Run", Find<Label>(form, "State2").Text);
+                Assert.Equal("0 Hz, 0 %, Stop", Find<Label>(form, "State0").Text);
+                form.Close();
+            }
+        }
     }
 }
