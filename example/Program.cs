@@ -12,7 +12,7 @@ namespace Example
     {
         private static readonly string usage =
             "usage: Example.exe search PORT FIRST LAST | backplane | open SLOT | logger | autoconfig FILE\n" +
-            "       | vw SLOT | vw SLOT offline TRIGGERTIME FREQINDEX";
+            "       | vw SLOT | vw SLOT offline TRIGGERTIME FREQINDEX | tcp HOST PORT ADDRESS";
 
         private static string LibraryPath(string dll)
         {
@@ -80,6 +80,20 @@ namespace Example
                     return 0;
                 case "vw":
                     return VW(Convert.ToInt16(args[1]), args);
+                case "tcp":
+                    CIO io = new CIO();
+                    io.useInterface = (short)EInterface.TCPIP;
+                    io.usePort = Convert.ToInt16(args[2]);
+                    io.netAddress = Convert.ToInt16(args[3], 16);
+                    io.useTimeout = 300;
+                    string name = string.Empty;
+                    if (IOAPI.tcp_Open(args[1], io.usePort) != 0 || Protocol.GetModuleName(io, ref name) != 0)
+                    {
+                        Console.WriteLine("no answer from address {0} at {1}:{2}", args[3], args[1], args[2]);
+                        return 1;
+                    }
+                    Console.WriteLine("address {0:X2} ID {1}", io.netAddress, name);
+                    return 0;
             }
             Console.WriteLine(usage);
             return 1;

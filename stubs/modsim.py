@@ -6,10 +6,12 @@ the program opens "COM" + n. COM0 is the backplane bus: the serial-bus card in t
 Platform.ChangeToSlot selected (the file slot.sel) answers DCON at address 00. COM1 is an RS-485
 line with the modules of modules.conf. A module answers only at its own baud rate and line format
 (read with termios on the master side), DCON with or without checksum, Modbus RTU (CRC) or ASCII
-(LRC) with function 0x46. Usage: modsim.py DIRECTORY [CONF]
+(LRC) with function 0x46. The line's DCON modules also answer DCON over TCP on the loopback port
+that the conf's "tcp" line sets. Usage: modsim.py DIRECTORY [CONF]
 """
 import os
 import select
+import socket
 import sys
 import termios
 import time
@@ -31,7 +33,7 @@ class Module:
 
 
 def load(conf):
-    cards, line = {}, []
+    cards, line, tcp = {}, [], None
     for text in open(conf):
         f = text.split()
         if len(f) >= 4 and f[0] == 'slot' and not f[2].startswith('80'):
@@ -39,7 +41,9 @@ def load(conf):
             cards[int(f[1])] = Module(0, f[2], f[4] if len(f) > 4 else '', 0, 10, 0, values)
         elif len(f) == 7 and f[0] == 'line':
             line.append(Module(int(f[1], 16), f[2], f[3], PROTOCOLS[f[4]], int(f[5]), int(f[6]), {}))
-    return cards, line
+        elif len(f) == 2 and f[0] == 'tcp':
+            tcp = int(f[1])
+    return cards, line, tcp
 
 
 def crc16(data):
@@ -190,17 +194,45 @@ class Port:
                 os.write(self.master, reply)
 
 
+def tcp_receive(conn, buffers, line):
+    """DCON commands over TCP, each answered by the line's DCON module at its address."""
+    data = conn.recv(4096)
+    if not data:
+        conn.close()
+        del buffers[conn]
+        return
+    buffers[conn] += data
+    while b'\r' in buffers[conn]:
+        frame, buffers[conn] = buffers[conn].split(b'\r', 1)
+        for m in line:
+            reply = m.protocol == 0 and dcon(m, frame.decode('ascii', 'replace'), False)
+            if reply:
+                conn.sendall(reply.encode())
+                break
+
+
 def main():
     directory = sys.argv[1]
     conf = sys.argv[2] if len(sys.argv) > 2 else os.path.join(os.path.dirname(os.path.abspath(__file__)), 'modules.conf')
     os.makedirs(directory, exist_ok=True)
-    cards, line = load(conf)
+    cards, line, tcp = load(conf)
     ports = {p.master: p for p in (Port(directory, 0), Port(directory, 1))}
-    print('modsim: COM0, COM1 in', directory, flush=True)
+    listener, buffers = None, {}
+    if tcp:
+        listener = socket.socket()
+        listener.setsockopt(socket.SOL_SOCKET, socket.SO_REUSEADDR, 1)
+        listener.bind(('127.0.0.1', tcp))
+        listener.listen()
+    print('modsim: COM0, COM1 in', directory, 'TCP port', tcp, flush=True)
     while True:
-        readable, _, _ = select.select(list(ports), [], [])
+        readable, _, _ = select.select(list(ports) + list(buffers) + ([listener] if listener else []), [], [])
         for fd in readable:
-            ports[fd].receive(cards, line)
+            if fd is listener:
+                buffers[listener.accept()[0]] = b''
+            elif fd in buffers:
+                tcp_receive(fd, buffers, line)
+            else:
+                ports[fd].receive(cards, line)
 
 
 if __name__ == '__main__':

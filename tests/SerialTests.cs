@@ -288,5 +288,32 @@ namespace LANNOTRA.Tests
             Assert.Equal(0, online.GetTriggerTime(ref value));
             Assert.Equal(7, value);
         }
+
+        [Fact]
+        public void TcpLinkCarriesDcon()
+        {
+            // the stand-in's port, set in its modules.conf
+            string setting = Array.Find(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "modules.conf")), line => line.StartsWith("tcp "));
+            short port = Convert.ToInt16(setting.Substring(4));
+            Assert.Equal(0, IOAPI.tcp_Open("127.0.0.1", port));
+            try
+            {
+                CIO io = LineModule(1, 0, 10, 0);
+                io.useInterface = (short)EInterface.TCPIP;
+                io.usePort = port;
+                string name = string.Empty;
+                Assert.Equal(0, Protocol.GetModuleName(io, ref name));
+                Assert.Equal("7017", name);
+                string rec = string.Empty;
+                Assert.Equal((short)EError.DataFormat, Dcon(io, "$01X", ref rec));
+                Assert.Equal("?01", rec);
+            }
+            finally
+            {
+                IOAPI.GetClient((short)EInterface.TCPIP, port)._TCPPort.Close();
+                IOAPI.removeInterface((int)EInterface.TCPIP, port);
+            }
+            Assert.Equal((short)EError.Connection, IOAPI.tcp_Open("127.0.0.1", 1));
+        }
     }
 }

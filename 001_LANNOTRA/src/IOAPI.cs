@@ -452,9 +452,29 @@ namespace LANNOTRA
         #region TCP Connection
 
         #region Create TCP
+        //====================================================================
+        //   Name: tcp_Open()
+        //   Function: connect to a TCP server and add it as a TCPIP client
+        //   Input: ipAddress, serverPort
+        //   Return: 0        no error
+        //            -3      connection error
+        //====================================================================
         public static short tcp_Open(string ipAddress, short serverPort)
         {
-            return (short)0;
+            try
+            {
+                TcpClient tcp = new TcpClient();
+                tcp.Connect(ipAddress, serverPort);
+                ClientInterface client = new ClientInterface((short)EInterface.TCPIP, serverPort, tcp, null);
+                client.IP = ipAddress;
+                InterfaceContainer.Add(client);
+            }
+            catch (SocketException e)
+            {
+                EventCenter.Raise("Connect to " + ipAddress + ":" + serverPort.ToString() + " Error", e.Message);
+                return (short)EError.Connection;
+            }
+            return (short)EError.NoError;
         }
         #endregion
 
@@ -1203,13 +1223,29 @@ namespace LANNOTRA
                 if (io.useInterface == (int)EInterface.TCPIP)
                 {
                     NetworkStream serverStream = client._TCPPort.GetStream();
-                    using (StreamReader sr = new StreamReader (serverStream))
+                    // a DCON reply up to '\r', as from COM
+                    while ((hiTimer.Value - startTime)*1000/hiTimer.Frequency < io.useTimeout)
                     {
-                         while (sr.Peek() != -1)
-                         {
-                            Console.WriteLine(sr.ReadLine());
-                         }
+                        int b = serverStream.DataAvailable ? serverStream.ReadByte() : 0;
+                        if (b <= 0)
+                        {
+                            Thread.Sleep(1);
+                            continue;
+                        }
+                        recBuf[i] = (byte)b;
+                        wT = (short)((hiTimer.Value - startTime)*1000/hiTimer.Frequency);
+                        if (b == '\r')
+                        {
+                            recCnt = i;
+                            recBuf[i] = (byte)'\0';
+                            return (recBuf[0] == (byte)'?') ? (short)EError.DataFormat : (short)EError.NoError;
+                        }
+                        if ((recBuf[0] != (byte)'!' && recBuf[0] != (byte)'>' && recBuf[0] != (byte)'?') || ++i >= recBuf.Length)
+                        {
+                            return (short)EError.DataFormat;
+                        }
                     }
+                    wT = (short)((hiTimer.Value - startTime)*1000/hiTimer.Frequency);
                 }
                 return error;
             }
