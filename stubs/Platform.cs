@@ -32,6 +32,20 @@ public static class Platform
         return null;
     }
 
+    // whether the slot holds the card with this ID
+    internal static bool Holds(int slot, string id)
+    {
+        string[] card = Card(slot);
+        return card != null && card[2] == id;
+    }
+
+    // the firmware of the card in the slot, from its line in modules.conf
+    internal static int Firmware(int slot)
+    {
+        string[] card = Card(slot);
+        return (card != null && card.Length > 4) ? Convert.ToInt32(card[4], 16) : 0;
+    }
+
     private static uint Mask(int channels)
     {
         return channels >= 32 ? 0xFFFFFFFF : (1u << channels) - 1;

@@ -25,8 +25,7 @@ namespace pac8088WNet
 
         public static short Init(short slot)
         {
-            string[] card = Platform.Card(slot);
-            if (card == null || card[2] != "8088W")
+            if (!Platform.Holds(slot, "8088W"))
             {
                 return -1;
             }
@@ -48,8 +47,7 @@ namespace pac8088WNet
 
         public static int FirmwareVersion(short slot)
         {
-            string[] card = Platform.Card(slot);
-            return (card != null && card.Length > 4) ? Convert.ToInt32(card[4], 16) : 0;
+            return Platform.Firmware(slot);
         }
 
         public static void SetPWM(short slot, short ch, int freq, float duty)

@@ -1233,16 +1233,17 @@ namespace LANNOTRA
                             continue;
                         }
                         recBuf[i] = (byte)b;
-                        wT = (short)((hiTimer.Value - startTime)*1000/hiTimer.Frequency);
                         if (b == '\r')
                         {
                             recCnt = i;
                             recBuf[i] = (byte)'\0';
-                            return (recBuf[0] == (byte)'?') ? (short)EError.DataFormat : (short)EError.NoError;
+                            error = (recBuf[0] == (byte)'?') ? (short)EError.DataFormat : (short)EError.NoError;
+                            break;
                         }
                         if ((recBuf[0] != (byte)'!' && recBuf[0] != (byte)'>' && recBuf[0] != (byte)'?') || ++i >= recBuf.Length)
                         {
-                            return (short)EError.DataFormat;
+                            error = (short)EError.DataFormat;
+                            break;
                         }
                     }
                     wT = (short)((hiTimer.Value - startTime)*1000/hiTimer.Frequency);

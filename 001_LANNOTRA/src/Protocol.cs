@@ -78,29 +78,38 @@ namespace LANNOTRA
         }
 
         //====================================================================
-        //  Name: GetModuleName(CIO io, ref string name)
-        //  Function: DCON $AAM -> !AA(name); Modbus 0x46/0x00 -> name bytes
+        //  Name: GetText()
+        //  Function: a text that a module reports: DCON $AA(letter) ->
+        //            !AA(text); Modbus 0x46/(subFunction) -> text bytes
         //====================================================================
-        public static short GetModuleName(CIO io, ref string name)
+        private static short GetText(CIO io, CmdDebug p, string letter, byte subFunction, ref string text)
         {
-            CmdDebug p = new CmdDebug("GetModuleName");
             if (io.useProtocol == (short)EProtocol.DCON)
             {
                 string rec = String.Empty;
-                short ret = SendDCONCmd(io, p, "$" + Address(io) + "M", ref rec);
+                short ret = SendDCONCmd(io, p, "$" + Address(io) + letter, ref rec);
                 if (ret == 0)
                 {
-                    name = rec.Substring(3);
+                    text = rec.Substring(3);
                 }
                 return ret;
             }
             byte[] data = null;
-            short res = SendModbusCmd(io, p, MODBUS_NAME, ref data);
+            short res = SendModbusCmd(io, p, subFunction, ref data);
             if (res == 0)
             {
-                name = Encoding.ASCII.GetString(data);
+                text = Encoding.ASCII.GetString(data);
             }
             return res;
+        }
+
+        //====================================================================
+        //  Name: GetModuleName(CIO io, ref string name)
+        //  Function: DCON $AAM; Modbus 0x46/0x00
+        //====================================================================
+        public static short GetModuleName(CIO io, ref string name)
+        {
+            return GetText(io, new CmdDebug("GetModuleName"), "M", MODBUS_NAME, ref name);
         }
 
         //====================================================================
@@ -133,28 +142,11 @@ namespace LANNOTRA
 
         //====================================================================
         //  Name: GetFirmware()
-        //  Function: DCON $AAF -> !AA(firmware); Modbus 0x46/0x07
+        //  Function: DCON $AAF; Modbus 0x46/0x07
         //====================================================================
         public static short GetFirmware(CIO io, ref string firmware)
         {
-            CmdDebug p = new CmdDebug("GetFirmware");
-            if (io.useProtocol == (short)EProtocol.DCON)
-            {
-                string rec = String.Empty;
-                short ret = SendDCONCmd(io, p, "$" + Address(io) + "F", ref rec);
-                if (ret == 0)
-                {
-                    firmware = rec.Substring(3);
-                }
-                return ret;
-            }
-            byte[] data = null;
-            short res = SendModbusCmd(io, p, MODBUS_FIRMWARE, ref data);
-            if (res == 0)
-            {
-                firmware = Encoding.ASCII.GetString(data);
-            }
-            return res;
+            return GetText(io, new CmdDebug("GetFirmware"), "F", MODBUS_FIRMWARE, ref firmware);
         }
 
         //====================================================================
