@@ -54,7 +54,9 @@ namespace LANNOTRA.Tests
         public void DconCommandWithAndWithoutChecksum()
         {
             string rec = string.Empty;
-            Assert.Equal(0, IOAPI.uart_Open(1, 115200, 8, 0, 1));
+            Assert.True(IOAPI.uart_Create(1, 115200, 8, 0, 1));
+            Assert.False(IOAPI.uart_Create(1, 9600, 8, 0, 1));
+            Assert.Equal(0, IOAPI.uart_Open(1));
             Assert.Equal(0, Dcon(LineModule(1, 0, 10, 0), "$01M", ref rec));
             Assert.Equal("!017017", rec);
             Assert.Equal(new List<int> { (int)EPostEvent.NormalCmd }, grades);
@@ -176,6 +178,30 @@ namespace LANNOTRA.Tests
                 found.ConvertAll(io => string.Format("{0:X2} {1} {2} {3} {4} {5}", io.netAddress, io.module.ID, io.module.Firmware, io.useProtocol, io.useBaudrate, io.useChecksum)));
             Assert.Equal(4, IOAPI.GetClient(0, 1).Count);
             Assert.Equal(3, found[0].supportedProtocol);
+        }
+
+        [Fact]
+        public void StopSearchEndsTheSearchAfterTheCurrentAddress()
+        {
+            List<CIO> found = new List<CIO>();
+            EventCenter.FindIOHandler onFind = io => { found.Add(io); Utility.StopSearch(); };
+            EventCenter.FindIOEvent += onFind;
+            try
+            {
+                Utility.sOption = new SearchComportOption();
+                Utility.sOption.startAddress = 1;
+                Utility.sOption.endAddress = 4;
+                Utility.sOption.useTimeout = 100;
+                Utility.sOption.needChecksum = true;
+                Assert.True(Utility.OpenCom(1));
+                Utility.SearchComport();
+            }
+            finally
+            {
+                EventCenter.FindIOEvent -= onFind;
+            }
+            Assert.Single(found);
+            Assert.False(Utility.SearchRun);
         }
 
         [Fact]
