@@ -165,11 +165,11 @@ namespace LANNOTRA.Tests
                 // every pass sends each command once: as many timeouts as compare errors
                 Assert.Equal(lv.Items[1].SubItems[7].Text, lv.Items[3].SubItems[8].Text);
 
+                // one file an hour, each with the header
                 string[] files = Directory.GetFiles(report, "Logger_*.csv");
-                Assert.Single(files);
-                string[] lines = File.ReadAllLines(files[0]);
-                Assert.StartsWith("Time,CmdIndex,COM,Command,Response", lines[0]);
-                Assert.Contains(lines, line => line.Contains(",0,COM1,$01M,!017017,!017017,"));
+                Assert.NotEmpty(files);
+                Assert.All(files, file => Assert.StartsWith("Time,CmdIndex,COM,Command,Response", File.ReadAllLines(file)[0]));
+                Assert.Contains(files, file => Array.Exists(File.ReadAllLines(file), line => line.Contains(",0,COM1,$01M,!017017,!017017,")));
 
                 // save the list, then load it back, through the file dialogs
                 string saved = FileUtil.GetAppPath() + "commands.csv";
