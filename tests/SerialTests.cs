@@ -150,30 +150,37 @@ namespace LANNOTRA.Tests
             }
         }
 
-        [Fact]
-        public void SearchComportFindsEachModuleOnce()
+        // the modules that EventCenter.FindIO announces while the search runs
+        private static List<CIO> Announced(Action search, Action<CIO> onFind)
         {
             List<CIO> found = new List<CIO>();
-            EventCenter.FindIOHandler onFind = io => found.Add(io);
-            EventCenter.FindIOEvent += onFind;
+            EventCenter.FindIOHandler handler = io => { found.Add(io); onFind(io); };
+            EventCenter.FindIOEvent += handler;
             try
             {
-                Utility.sOption = new SearchComportOption();
-                Utility.sOption.portNumber = 1;
-                Utility.sOption.startAddress = 1;
-                Utility.sOption.endAddress = 5;
-                Utility.sOption.useTimeout = 100;
-                Utility.sOption.needChecksum = true;
-                Utility.sOption.useRTU = true;
-                Utility.sOption.useASCII = true;
-                Assert.True(Utility.OpenCom(1));
-                Utility.SearchComport();
-                Utility.CloseCom(1);
+                search();
             }
             finally
             {
-                EventCenter.FindIOEvent -= onFind;
+                EventCenter.FindIOEvent -= handler;
             }
+            return found;
+        }
+
+        [Fact]
+        public void SearchComportFindsEachModuleOnce()
+        {
+            Utility.sOption = new SearchComportOption();
+            Utility.sOption.portNumber = 1;
+            Utility.sOption.startAddress = 1;
+            Utility.sOption.endAddress = 5;
+            Utility.sOption.useTimeout = 100;
+            Utility.sOption.needChecksum = true;
+            Utility.sOption.useRTU = true;
+            Utility.sOption.useASCII = true;
+            Assert.True(Utility.OpenCom(1));
+            List<CIO> found = Announced(Utility.SearchComport, io => { });
+            Utility.CloseCom(1);
             Assert.Equal(new[] { "01 7017 A208 0 10 0", "02 7060 B103 0 6 1", "03 7024 A105 1 10 0", "04 7055 A300 3 10 0" },
                 found.ConvertAll(io => string.Format("{0:X2} {1} {2} {3} {4} {5}", io.netAddress, io.module.ID, io.module.Firmware, io.useProtocol, io.useBaudrate, io.useChecksum)));
             Assert.Equal(4, IOAPI.GetClient(0, 1).Count);
@@ -183,23 +190,13 @@ namespace LANNOTRA.Tests
         [Fact]
         public void StopSearchEndsTheSearchAfterTheCurrentAddress()
         {
-            List<CIO> found = new List<CIO>();
-            EventCenter.FindIOHandler onFind = io => { found.Add(io); Utility.StopSearch(); };
-            EventCenter.FindIOEvent += onFind;
-            try
-            {
-                Utility.sOption = new SearchComportOption();
-                Utility.sOption.startAddress = 1;
-                Utility.sOption.endAddress = 4;
-                Utility.sOption.useTimeout = 100;
-                Utility.sOption.needChecksum = true;
-                Assert.True(Utility.OpenCom(1));
-                Utility.SearchComport();
-            }
-            finally
-            {
-                EventCenter.FindIOEvent -= onFind;
-            }
+            Utility.sOption = new SearchComportOption();
+            Utility.sOption.startAddress = 1;
+            Utility.sOption.endAddress = 4;
+            Utility.sOption.useTimeout = 100;
+            Utility.sOption.needChecksum = true;
+            Assert.True(Utility.OpenCom(1));
+            List<CIO> found = Announced(Utility.SearchComport, io => Utility.StopSearch());
             Assert.Single(found);
             Assert.False(Utility.SearchRun);
         }
@@ -207,17 +204,7 @@ namespace LANNOTRA.Tests
         [Fact]
         public void SearchBackPlaneNamesEachCard()
         {
-            List<CIO> found = new List<CIO>();
-            EventCenter.FindIOHandler onFind = io => found.Add(io);
-            EventCenter.FindIOEvent += onFind;
-            try
-            {
-                Utility.SearchBackPlane();
-            }
-            finally
-            {
-                EventCenter.FindIOEvent -= onFind;
-            }
+            List<CIO> found = Announced(Utility.SearchBackPlane, io => { });
             Assert.Equal(new[] { "0 8055 I8KDIO", "1 8088W I8088W", "2 8093W I8093W", "3 87089 " },
                 found.ConvertAll(io => io.slotLocate + " " + io.module.ID + " " + io.module.moduleClass));
 
