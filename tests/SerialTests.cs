@@ -75,6 +75,9 @@ namespace LANNOTRA.Tests
             CIO noPort = LineModule(1, 0, 10, 0);
             noPort.usePort = 7;
             Assert.Equal((short)EError.Connection, Dcon(noPort, "$01M", ref rec));
+            // a port that can't be opened is reported and left out
+            Assert.Equal((short)EError.Connection, IOAPI.uart_Open(8));
+            Assert.Null(IOAPI.GetClient(0, 8));
         }
 
         [Fact]
@@ -88,7 +91,10 @@ namespace LANNOTRA.Tests
             Assert.Equal(0, IOAPI.doModbusCmd(rtu, new CmdDebug("rtu"), 3, new byte[] { 3, 0x46, 0 }, ref cnt, rec, ref wT));
             Assert.Equal("7024", System.Text.Encoding.ASCII.GetString(rec, 3, cnt - 5));
             // an exception reply (function 0x83) is not the function asked
+            // each try of a command leaves the retry setting for the next one
+            rtu.retry = 3;
             Assert.Equal((short)EError.ModbusCmd, IOAPI.doModbusCmd(rtu, new CmdDebug("rtu"), 3, new byte[] { 3, 0x03, 0 }, ref cnt, rec, ref wT));
+            Assert.Equal(3, rtu.retry);
 
             CIO ascii = LineModule(4, 3, 10, 0);
             Assert.Equal(0, IOAPI.doModbusCmd(ascii, new CmdDebug("ascii"), 3, new byte[] { 4, 0x46, 7 }, ref cnt, rec, ref wT));

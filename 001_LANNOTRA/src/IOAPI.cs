@@ -216,6 +216,7 @@ namespace LANNOTRA
                     catch (System.IO.IOException e)
                     {
                         EventCenter.Raise("Exception to open Comport " + port.ToString() + "  " + e.Message, "Open Comport Failed ");
+                        return (short)EError.Connection;
                     }
                 }
             }
@@ -296,6 +297,10 @@ namespace LANNOTRA
                 {
                     client._IOPort.BaudRate = baudrate;
                 }
+                else
+                {
+                    return (short)EError.Connection;
+                }
             }
             catch (System.IO.IOException e)
             {
@@ -366,6 +371,10 @@ namespace LANNOTRA
                     {
                         client._IOPort.Parity = Parity.None;
                     }
+                }
+                else
+                {
+                    return (short)EError.Connection;
                 }
             }
             catch (System.IO.IOException e)
@@ -523,6 +532,7 @@ namespace LANNOTRA
                     {
                         io.retry = 1;
                     }
+                    short retry = io.retry; // the setting stays for the next command
 
                     #region Commnad String
                     do
@@ -619,7 +629,7 @@ namespace LANNOTRA
                                 {
                                     rec = AscArr2Str(recByte).TrimEnd('\0');
                                 }
-                                io.retry--;
+                                retry--;
                             }
                             else
                             {
@@ -650,7 +660,7 @@ namespace LANNOTRA
                                             #endregion // Success Performning Command
                                         }
                                         // The ChechSum errro
-                                        io.retry--;
+                                        retry--;
                                         rec = sTemp;
                                         error = (int)EError.ComCheckSum;
                                     }
@@ -672,7 +682,7 @@ namespace LANNOTRA
                                 }
                                 else
                                 {
-                                    io.retry--;
+                                    retry--;
                                 }
                             }//if(error..)
 
@@ -685,7 +695,7 @@ namespace LANNOTRA
                         // End READ Response
                         #endregion // Read Response
                     }
-                    while (io.retry > 0);//doWhile
+                    while (retry > 0);//doWhile
 
                     #region Failed Command
                     if (p.cmdType == (int)ECmdType.Polling)
@@ -754,10 +764,12 @@ namespace LANNOTRA
                 {
                     io.retry = 1;
                 }
+                short retry = io.retry; // the setting stays for the next command
+                string cmdText = p.cmd;
 
                 do
                 {
-                    io.retry--;
+                    retry--;
 
                     if (io.useProtocol == (int)EProtocol.ModbusRTU)
                     {
@@ -769,7 +781,7 @@ namespace LANNOTRA
                             bData[i] = cmdByte[i];
                         }
                         tmpArr = Modbus.CalculateCrc(bData, (int)sendCnt);
-                        p.cmd += String.Format(" {0:X2}", tmpArr[0]) + " " + String.Format("{0:X2}", tmpArr[1]);
+                        p.cmd = cmdText + String.Format(" {0:X2}", tmpArr[0]) + " " + String.Format("{0:X2}", tmpArr[1]);
                         command[sendCnt] = tmpArr[0];
                         command[sendCnt + 1] = tmpArr[1];
                         if (client._IOPort.IsOpen)
@@ -914,7 +926,7 @@ namespace LANNOTRA
                         }
                     }
                 }
-                while (io.retry > 0);
+                while (retry > 0);
                 if (p.cmdType == (int)ECmdType.Polling)
                 {
                     EventCenter.ConfigEvent((int)EPostEvent.PollingRetry,
@@ -1282,7 +1294,7 @@ namespace LANNOTRA
         }
         public static string AscArr2Str(byte[] b)
         {
-            return (Encoding.Unicode.GetString(Encoding.Convert(Encoding.ASCII, Encoding.Unicode, b), 0, b.Length));
+            return (Encoding.Unicode.GetString(Encoding.Convert(Encoding.ASCII, Encoding.Unicode, b)));
         }
         #endregion // String Conversion
 
