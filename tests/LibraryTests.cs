@@ -25,6 +25,7 @@ namespace LANNOTRA.Tests
             Assert.Equal("255", Utility.GetValidAddress("300"));
             Assert.Equal("1", Utility.GetValidAddress("7a"));
             Assert.Equal("7", Utility.GetValidAddress("007"));
+            Assert.Equal("1", Utility.GetValidAddress(""));
             Assert.Equal(0x3FC00000u, Utility.FloatToHex(1.5f));
         }
 

@@ -191,6 +191,15 @@ namespace LANNOTRA.Tests
                 found.ConvertAll(io => string.Format("{0:X2} {1} {2} {3} {4} {5}", io.netAddress, io.module.ID, io.module.Firmware, io.useProtocol, io.useBaudrate, io.useChecksum)));
             Assert.Equal(4, IOAPI.GetClient(0, 1).Count);
             Assert.Equal(3, found[0].supportedProtocol);
+
+            // the ASCII tries set the line format too, whatever the port was left at
+            Assert.Equal(0, IOAPI.uart_Open(1, 115200, 8, 0, 2));
+            Utility.sOption.startAddress = 4;
+            Utility.sOption.useDCON = false;
+            Utility.sOption.useRTU = false;
+            Assert.True(Utility.OpenCom(1));
+            Assert.Single(Announced(Utility.SearchComport, io => { }));
+            Utility.CloseCom(1);
         }
 
         [Fact]

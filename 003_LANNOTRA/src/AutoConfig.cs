@@ -68,119 +68,125 @@ namespace LANNOTRA
                 Console.WriteLine("backplane port {0}\n", BackPlaneComport);
                 // The backplane line is fixed at 115200 baud, 8 data bits, parity 0 and 1 stop
                 // bit.
-                if (IOAPI.uart_Open(BackPlaneComport, 115200,8, 0, 1) == 0)
+                try
                 {
-                    // Always scans slots 0..7, whatever the platform's slot count.
-                    for (byte slot = 0; slot < 8; slot++)
+                    if (IOAPI.uart_Open(BackPlaneComport, 115200,8, 0, 1) == 0)
                     {
-                        CIO io = new CIO();
-                        idString = string.Empty;
-                        Platform.ChangeToSlot(slot);
-                        result = Protocol.GetModuleName(slot, ref io);
-                        if (result == 0)
-                            idString = io.module.ID;
-                        Console.WriteLine("scan ID = {0}\n", idString);
-                        if (Document.configArr[slot] == null)
+                        // Always scans slots 0..7, whatever the platform's slot count.
+                        for (byte slot = 0; slot < 8; slot++)
                         {
-                            AutoConfigStruct newConfig = new AutoConfigStruct();
-                            if (idString == string.Empty)
-                                newConfig.SlotStatus = SLOTOK;
-                            else
+                            CIO io = new CIO();
+                            idString = string.Empty;
+                            Platform.ChangeToSlot(slot);
+                            result = Protocol.GetModuleName(slot, ref io);
+                            if (result == 0)
+                                idString = io.module.ID;
+                            Console.WriteLine("scan ID = {0}\n", idString);
+                            if (Document.configArr[slot] == null)
                             {
-                                newConfig.SlotStatus = SLOTEMPTY;
-                            }
-                            Document.configArr[slot] = newConfig;
-                            continue;
-                        }
-                        else if (idString == string.Empty)
-                        {
-                            Document.configArr[slot].SlotStatus = SLOTLOSTIO;
-                            continue;
-                        }
-                        else
-                        {
-                            strTemp = Document.configArr[slot].ID;
-                            if (strTemp != idString)
-                            {
-                                Document.configArr[slot].SlotStatus = SLOTWRONGID;
+                                AutoConfigStruct newConfig = new AutoConfigStruct();
+                                if (idString == string.Empty)
+                                    newConfig.SlotStatus = SLOTOK;
+                                else
+                                {
+                                    newConfig.SlotStatus = SLOTEMPTY;
+                                }
+                                Document.configArr[slot] = newConfig;
                                 continue;
                             }
-                        }
+                            else if (idString == string.Empty)
+                            {
+                                Document.configArr[slot].SlotStatus = SLOTLOSTIO;
+                                continue;
+                            }
+                            else
+                            {
+                                strTemp = Document.configArr[slot].ID;
+                                if (strTemp != idString)
+                                {
+                                    Document.configArr[slot].SlotStatus = SLOTWRONGID;
+                                    continue;
+                                }
+                            }
                         
-                        // Every command starts as CMDNOEXECUTE, so CmdExecuteStatus lines up index
-                        // for index with ConfigCmd before anything is sent.
-                        short cmdCount = (short)Document.configArr[slot].ConfigCmd.Count;
-                        for (int i = 0; i < cmdCount; i++)
-                        {
-                            Document.configArr[slot].CmdExecuteStatus.Add(CMDNOEXECUTE);
-                        }
-                        if (cmdCount > 0)
-                        {
-                            io.module.ID = strTemp;
-                            io.slotLocate = slot;
-                            io.usePort = BackPlaneComport;
-                            io.useProtocol = 0;
-                            io.useTimeout = 200;
-                            io.useChecksum = 0;
-                            Console.WriteLine("id = {0}", strTemp);
+                            // Every command starts as CMDNOEXECUTE, so CmdExecuteStatus lines up index
+                            // for index with ConfigCmd before anything is sent.
+                            short cmdCount = (short)Document.configArr[slot].ConfigCmd.Count;
                             for (int i = 0; i < cmdCount; i++)
                             {
-                                short res1 = 0;
-                                short comport = 0;
-                                string cmdRcv = string.Empty;
-                                string cmdStr = (string)(Document.configArr[slot].ConfigCmd[i]);
-                                // Each stored command needs at least five characters. The first
-                                // two are the hex code of the leading character, and the last
-                                // three are dropped. For a 9-character entry, characters 0-1
-                                // become one character, then "00" is inserted, then characters 2-5
-                                // follow.
-                                char lastChar = Convert.ToChar(Convert.ToInt16(cmdStr.Substring(cmdStr.Length - 3, 2), 16));
-                                char factoryChar = Convert.ToChar(Convert.ToInt16(cmdStr.Substring(0, 2), 16));
-                                char factoryDefault = factoryChar;
-                                string cmd = factoryDefault.ToString() + "00" + cmdStr.Substring(2, cmdStr.Length - 5);
-                                CmdDebug cDebug = new CmdDebug((string)Document.configArr[slot].ConfigDescrName[i]);
-                                result = IOAPI.doDCONCmd(io, cDebug, ref comport, cmd, ref cmdRcv, ref res1);
-                                Console.WriteLine("slot[{0}] cmd{1}= {2} cmd={3}rec={4}", slot, i, cmdStr, cmd, cmdRcv);
-                                Document.configArr[slot].DebugCmd.Add(cmd);
-                                Document.configArr[slot].DebugRec.Add(cmdRcv);
-                                // A result of 0 counts as CMDOK unless the reply starts with "?"
-                                // or is a lone "!"; those, and result 12, count as CMDFAILED. 15
-                                // maps to CMDNORESPONSE and 17 to CMDCHECKSUMERROR, while 16 and
-                                // all other codes leave CMDNOEXECUTE.
-                                switch (result)
+                                Document.configArr[slot].CmdExecuteStatus.Add(CMDNOEXECUTE);
+                            }
+                            if (cmdCount > 0)
+                            {
+                                io.module.ID = strTemp;
+                                io.slotLocate = slot;
+                                io.usePort = BackPlaneComport;
+                                io.useProtocol = 0;
+                                io.useTimeout = 200;
+                                io.useChecksum = 0;
+                                Console.WriteLine("id = {0}", strTemp);
+                                for (int i = 0; i < cmdCount; i++)
                                 {
-                                    case 0:
-                                        if (cmdRcv.Substring(0, 1) == "?")
-                                        {
+                                    short res1 = 0;
+                                    short comport = 0;
+                                    string cmdRcv = string.Empty;
+                                    string cmdStr = (string)(Document.configArr[slot].ConfigCmd[i]);
+                                    // Each stored command needs at least five characters. The first
+                                    // two are the hex code of the leading character, and the last
+                                    // three are dropped. For a 9-character entry, characters 0-1
+                                    // become one character, then "00" is inserted, then characters 2-5
+                                    // follow.
+                                    char lastChar = Convert.ToChar(Convert.ToInt16(cmdStr.Substring(cmdStr.Length - 3, 2), 16));
+                                    char factoryChar = Convert.ToChar(Convert.ToInt16(cmdStr.Substring(0, 2), 16));
+                                    char factoryDefault = factoryChar;
+                                    string cmd = factoryDefault.ToString() + "00" + cmdStr.Substring(2, cmdStr.Length - 5);
+                                    CmdDebug cDebug = new CmdDebug((string)Document.configArr[slot].ConfigDescrName[i]);
+                                    result = IOAPI.doDCONCmd(io, cDebug, ref comport, cmd, ref cmdRcv, ref res1);
+                                    Console.WriteLine("slot[{0}] cmd{1}= {2} cmd={3}rec={4}", slot, i, cmdStr, cmd, cmdRcv);
+                                    Document.configArr[slot].DebugCmd.Add(cmd);
+                                    Document.configArr[slot].DebugRec.Add(cmdRcv);
+                                    // A result of 0 counts as CMDOK unless the reply starts with "?"
+                                    // or is a lone "!"; those, and result 12, count as CMDFAILED. 15
+                                    // maps to CMDNORESPONSE and 17 to CMDCHECKSUMERROR, while 16 and
+                                    // all other codes leave CMDNOEXECUTE.
+                                    switch (result)
+                                    {
+                                        case 0:
+                                            if (cmdRcv.Substring(0, 1) == "?")
+                                            {
+                                                Document.configArr[slot].CmdExecuteStatus[i] = CMDFAILED;
+                                                continue;
+                                            }
+                                            if ((cmdRcv.Substring(0, 1) == "!") && cmdRcv.Length == 1)
+                                            {
+                                                Document.configArr[slot].CmdExecuteStatus[i] = CMDFAILED;
+                                                continue;
+                                            }
+                                            Document.configArr[slot].CmdExecuteStatus[i] = CMDOK;
+                                            continue;
+                                        case 12:
                                             Document.configArr[slot].CmdExecuteStatus[i] = CMDFAILED;
                                             continue;
-                                        }
-                                        if ((cmdRcv.Substring(0, 1) == "!") && cmdRcv.Length == 1)
-                                        {
-                                            Document.configArr[slot].CmdExecuteStatus[i] = CMDFAILED;
+                                        case 15:
+                                            Document.configArr[slot].CmdExecuteStatus[i] = CMDNORESPONSE;
                                             continue;
-                                        }
-                                        Document.configArr[slot].CmdExecuteStatus[i] = CMDOK;
-                                        continue;
-                                    case 12:
-                                        Document.configArr[slot].CmdExecuteStatus[i] = CMDFAILED;
-                                        continue;
-                                    case 15:
-                                        Document.configArr[slot].CmdExecuteStatus[i] = CMDNORESPONSE;
-                                        continue;
-                                    case 16:
-                                        continue;
-                                    case 17:
-                                        Document.configArr[slot].CmdExecuteStatus[i] = CMDCHECKSUMERROR;
-                                        break;
-                                    default:
-                                        continue;
+                                        case 16:
+                                            continue;
+                                        case 17:
+                                            Document.configArr[slot].CmdExecuteStatus[i] = CMDCHECKSUMERROR;
+                                            break;
+                                        default:
+                                            continue;
+                                    }
                                 }
                             }
                         }
                     }
                 }
-                IOAPI.uart_Close(BackPlaneComport);
+                finally
+                {
+                    IOAPI.uart_Close(BackPlaneComport);
+                }
                 AutoConfigEventHandle();
             }
             else

@@ -295,6 +295,7 @@ namespace LANNOTRA
         {
             IOAPI.uart_Close( ServicePort);
             SearchRun = false;
+            PortOpen = false;
         }
 
         /// <summary>
@@ -304,6 +305,7 @@ namespace LANNOTRA
         {
             SearchRun = false;
             IOAPI.uart_Close(ServicePort);
+            PortOpen = false;
         }
 
 
@@ -691,6 +693,7 @@ namespace LANNOTRA
                                  io.useParity = 0;
                                  io.useStopBit = 1;
                                  io.useChecksum = 0;
+                                 IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
                                  {
@@ -712,6 +715,7 @@ namespace LANNOTRA
                                  io.useParity = 0;
                                  io.useChecksum = 0;
                                  io.useStopBit = 2;
+                                 IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
                                  {
@@ -733,6 +737,7 @@ namespace LANNOTRA
                                  io.useParity = 2;
                                  io.useChecksum = 0;
                                  io.useStopBit = 1;
+                                 IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
                                  {
@@ -753,6 +758,7 @@ namespace LANNOTRA
                                  io.useParity = 1;
                                  io.useChecksum = 0;
                                  io.useStopBit = 1;
+                                 IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
                                  {
@@ -944,12 +950,12 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Only ASCII digits are accepted; any other character gives "1", and values above 255 give
+        /// Only ASCII digits are accepted; an empty string or any other character gives "1", and values above 255 give
         /// "255". For example, "300" gives "255", "7a" gives "1" and "007" gives "7".
         /// </summary>
         public static string GetValidAddress(string str)
         {
-            bool valid = true;
+            bool valid = str != string.Empty;
 
             foreach (char s in str)
             {
