@@ -185,6 +185,23 @@ namespace LANNOTRA.Tests
                 Assert.Equal("$05M", Find<TextBox>(form, "txtSendCmd").Text);
                 Assert.Equal("05h", Find<TextBox>(form, "txtAA").Text);
                 Assert.Equal(1, Find<ComboBox>(form, "cboCmpMode").SelectedIndex);
+
+                // a list with only its header leaves no rows behind
+                string header = File.ReadAllLines(saved)[0];
+                File.WriteAllLines(saved, new[] { header });
+                After(500, () => AnswerFileDialog(saved));
+                Click(Find<Button>(form, "btnLoad"));
+                Assert.Empty(commands.Items);
+
+                // a Modbus command, with a file of its own, between DCON ones
+                string dcon = "COM1,DCON,115200,N81,0,1,-1,200,200,$01M,!017017,Full Match,True,Logger,Overwrite,1,";
+                File.WriteAllLines(saved, new[] { header, dcon, "COM1,RTU,115200,N81,0,3,-1,200,200,03 46 00,,Full Match,False,rtu,Overwrite,1,", dcon });
+                After(500, () => AnswerFileDialog(saved));
+                Click(Find<Button>(form, "btnLoad"));
+                After(1000, () => Click(Find<Button>(form, "btnStop")));
+                Click(Find<Button>(form, "btnStart"));
+                Assert.Equal(2, lv.Items.Count);
+                Assert.Equal("True", lv.Items[1].SubItems[5].Text);
             }
             finally
             {

@@ -12,13 +12,12 @@ namespace LANNOTRA
         {
             try
             {
-                frm_Logger Logger = new frm_Logger();
-                if (Logger.ShowDialog() == DialogResult.OK)
+                using (frm_Logger Logger = new frm_Logger())
                 {
+                    if (Logger.ShowDialog() == DialogResult.OK)
+                    {
+                    }
                 }
-                // Only reached when ShowDialog returns normally; if it throws, the form is not
-                // disposed here.
-                Logger.Dispose();
             }
             catch (Exception ex)
             {

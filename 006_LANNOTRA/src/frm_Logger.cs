@@ -16,7 +16,8 @@ namespace LANNOTRA
 {
 	/// <summary>
 	/// Main form of the logger. It holds the command list, runs every command in a polling loop on
-	/// the UI thread, and writes results to per-hour CSV files under Logger_Report.
+	/// the UI thread, and writes results to CSV files under Logger_Report, a new one each chosen
+	/// interval of hours.
 	/// </summary>
 	public class frm_Logger : System.Windows.Forms.Form
 	{
@@ -318,8 +319,6 @@ namespace LANNOTRA
                 return;
 
             LogPattern value = (LogPattern)loggerList[index];
-            // find ends as the last item index, not the index of the match, so the error message
-            // only appears when the port list is empty.
             int find = -1;
             foreach (string item in cboComport.Items)
             {
@@ -327,7 +326,7 @@ namespace LANNOTRA
                 if ("COM" + value.io.usePort.ToString() == item)
                     cboComport.SelectedIndex = find;
             }
-            if (find == -1)
+            if (cboComport.Text != "COM" + value.io.usePort.ToString())
                 MessageBox.Show("Can not find COM" + value.io.usePort.ToString(), "Error");
 
             if (value.io.useProtocol == PROTOCOL_DCON)
@@ -454,6 +453,8 @@ namespace LANNOTRA
                     IOAPI.uart_Close((Int16)temp.io.usePort);
                     
                 }
+                ckErrorOnly.Enabled = true;
+                ckLogToFile.Enabled = true;
                 return;
             }
 
@@ -471,8 +472,8 @@ namespace LANNOTRA
 
         /// <summary>
         /// Polling loop. Each command is sent when its own span has elapsed. Results update the LV
-        /// row with the same index and, when enabled, are appended to the CSV file for the current
-        /// hour.
+        /// row named with the command's index and, when enabled, are appended to the CSV file of
+        /// the current interval.
         /// </summary>
         void runMonitor()
         {
@@ -492,8 +493,8 @@ namespace LANNOTRA
             //create a folder for logger report
             String defaultLogPath = FileUtil.GetAppPath() + @"Logger_Report\";
 
-            // Month_day_hour stamp. When this text changes, the current file is rolled over to a
-            // new one.
+            // Month_day_hour stamp. When this text changes in a rollover hour, the current file is
+            // rolled over to a new one.
             String preFileStamp = DateTime.Now.Month.ToString() + "_" + DateTime.Now.Day.ToString() + "_" + DateTime.Now.Hour.ToString() + ".csv";
 
             if (ckLogToFile.Checked)
@@ -645,41 +646,44 @@ namespace LANNOTRA
                             {
                                 ListViewItem lv = new System.Windows.Forms.ListViewItem();
                                 lv.Text = tempstr[0];
+                                // the row is found by the command's index, since commands other
+                                // than DCON get none
+                                lv.Name = i.ToString();
                                 LV.Items.Add(lv);
 
                                 System.Windows.Forms.ListViewItem.ListViewSubItem sd = new System.Windows.Forms.ListViewItem.ListViewSubItem();
                                 sd.Text = tempstr[1];
-                                LV.Items[i].SubItems.Add(sd);
+                                lv.SubItems.Add(sd);
 
                                 sd = new System.Windows.Forms.ListViewItem.ListViewSubItem();
                                 sd.Text = tempstr[2];
-                                LV.Items[i].SubItems.Add(sd);
+                                lv.SubItems.Add(sd);
 
                                 sd = new System.Windows.Forms.ListViewItem.ListViewSubItem();
                                 sd.Text = tempstr[3];
-                                LV.Items[i].SubItems.Add(sd);
+                                lv.SubItems.Add(sd);
 
                                 sd = new System.Windows.Forms.ListViewItem.ListViewSubItem();
                                 sd.Text = tempstr[4];
-                                LV.Items[i].SubItems.Add(sd);
+                                lv.SubItems.Add(sd);
 
                                 sd = new System.Windows.Forms.ListViewItem.ListViewSubItem();
                                 sd.Text = tempstr[5];
-                                LV.Items[i].SubItems.Add(sd);
+                                lv.SubItems.Add(sd);
 
                                 sd = new System.Windows.Forms.ListViewItem.ListViewSubItem();
                                 sd.Text = temp.sendLoopCnt.ToString();
-                                LV.Items[i].SubItems.Add(sd);
+                                lv.SubItems.Add(sd);
                                 LogContent += temp.sendLoopCnt.ToString() + ",";
 
                                 sd = new System.Windows.Forms.ListViewItem.ListViewSubItem();
                                 sd.Text = temp.errorCnt.ToString();
-                                LV.Items[i].SubItems.Add(sd);
+                                lv.SubItems.Add(sd);
                                 LogContent += temp.errorCnt.ToString() + ",";
 
                                 sd = new System.Windows.Forms.ListViewItem.ListViewSubItem();
                                 sd.Text = temp.timeoutCnt.ToString();
-                                LV.Items[i].SubItems.Add(sd);
+                                lv.SubItems.Add(sd);
                                 LogContent += temp.timeoutCnt.ToString() + ",";
 
                                 // A custom-named file is opened at the first send. In Overwrite
@@ -702,17 +706,17 @@ namespace LANNOTRA
                                 // Subitem indexes follow the LV column order: 0 COM, 1 Command, 2
                                 // Response, 3 Compared String, 4 Span, 5 Result, 6 Send Count, 7
                                 // Error Count, 8 Timeout Count.
-                                LV.Items[i].SubItems[2].Text = tempstr[2];
-                                LV.Items[i].SubItems[4].Text = tempstr[4];
-                                LV.Items[i].SubItems[5].Text = tempstr[5];
+                                LV.Items[i.ToString()].SubItems[2].Text = tempstr[2];
+                                LV.Items[i.ToString()].SubItems[4].Text = tempstr[4];
+                                LV.Items[i.ToString()].SubItems[5].Text = tempstr[5];
 
-                                LV.Items[i].SubItems[6].Text = temp.sendLoopCnt.ToString();
+                                LV.Items[i.ToString()].SubItems[6].Text = temp.sendLoopCnt.ToString();
                                 LogContent += temp.sendLoopCnt.ToString() + ",";
 
-                                LV.Items[i].SubItems[7].Text = temp.errorCnt.ToString();
+                                LV.Items[i.ToString()].SubItems[7].Text = temp.errorCnt.ToString();
                                 LogContent += temp.errorCnt.ToString() + ",";
 
-                                LV.Items[i].SubItems[8].Text = temp.timeoutCnt.ToString();
+                                LV.Items[i.ToString()].SubItems[8].Text = temp.timeoutCnt.ToString();
                                 LogContent += temp.timeoutCnt.ToString() + ",";
                             }
                             #endregion
@@ -723,12 +727,12 @@ namespace LANNOTRA
                             {
                                 if (temp.ifDefaultName)//same file
                                 {
-                                    // Hourly rollover: when the stamp changes, the shared file is
-                                    // closed and a new Logger_<stamp> file is opened with the
-                                    // header.
-                                    if (preFileStamp != fileStamp)
+                                    // Rollover each saveInterval hours (never for Endless): at such
+                                    // an hour the shared file is closed and a new Logger_<stamp>
+                                    // file is opened with the header.
+                                    if (preFileStamp != fileStamp && IsRolloverHour(temp.saveInterval))
                                     {
-                                        //prevent over 1 hour
+                                        //prevent over the interval
                                         defaultLg.CloseAppend();
                                         defaultLg = new Log(defaultLogPath, "Logger_" + fileStamp);
                                         defaultLg.OpenAppend(LogHead);
@@ -747,12 +751,11 @@ namespace LANNOTRA
                                 }
                                 else//separate file
                                 {
-                                    // Same hourly rollover for a command that writes to its own
-                                    // file.
-                                    if (temp.fileStamp != fileStamp)
+                                    // Same rollover for a command that writes to its own file.
+                                    if (temp.fileStamp != fileStamp && IsRolloverHour(temp.saveInterval))
                                     {
                                         temp.fileStamp = fileStamp;
-                                        //prevent over 1 hour
+                                        //prevent over the interval
                                         temp.useLog.CloseAppend();
                                         temp.useLog = new Log(defaultLogPath, temp.fileName + temp.fileStamp);
                                         temp.useLog.OpenAppend(LogHead);
@@ -803,6 +806,15 @@ namespace LANNOTRA
                 defaultLg.CloseAppend();
             }
 
+        }
+
+        /// <summary>
+        /// True in an hour at which a file of saveInterval hours rolls over: every hour for 1, from
+        /// midnight on every 6, 12, 24, 48 or 72 hours, never for -1 (Endless).
+        /// </summary>
+        private static bool IsRolloverHour(short saveInterval)
+        {
+            return saveInterval > 0 && DateTime.Now.Ticks / TimeSpan.TicksPerHour % saveInterval == 0;
         }
 
         private void btnStop_Click(object sender, EventArgs e)
@@ -911,12 +923,13 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// The list is cleared before the dialog opens, so cancelling leaves it empty. With no
+        /// Both lists are cleared before the dialog opens, so cancelling leaves them empty. With no
         /// selection, configFile keeps its last value and the default folder is read.
         /// </summary>
         private void btnLoad_Click(object sender, EventArgs e)
         {
             loggerList = new ArrayList();
+            lstCmd.Items.Clear();
 
             OpenFileDialog opDlg = new OpenFileDialog();
             opDlg.InitialDirectory = FileUtil.GetAppPath() + @"Cmd_Config\";
@@ -939,7 +952,6 @@ namespace LANNOTRA
             // Line 0 is the header. Loading happens only if at least one data line follows it.
             if (lines.Count > 1)
             {
-                lstCmd.Items.Clear();
                 foreach (string item in lines)
                 {
                     if (cnt > 0)
@@ -1026,6 +1038,8 @@ namespace LANNOTRA
                         temp.ifDefaultName =Convert.ToBoolean(subs[12]);
 
                         temp.fileName = subs[13];
+                        if (!temp.ifDefaultName)
+                            temp.useLog = new Log(FileUtil.GetAppPath() + @"Logger_Report\", temp.fileName + ".csv");
 
                         if (subs[14] == "Overwrite")
                             temp.saveMode = 0;
