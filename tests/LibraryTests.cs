@@ -76,9 +76,11 @@ namespace LANNOTRA.Tests
                 Document.Init();
                 Config_VW vw = new Config_VW(VWCard(3), true);
                 vw.Checksum = true;
+                vw.BaudRate = 0x06;
                 Assert.Equal(0, vw.UpdateModuleConfig());
                 vw.SetTriggerTime(5);
                 vw.SetFreqIndex(2);
+                vw.UpdateAutoConfigCmd();
                 vw.UpdateAutoConfigCmd();
 
                 // another slot is added beside the first one
@@ -89,14 +91,21 @@ namespace LANNOTRA.Tests
                 Assert.True(Document.LoadAutoConfigCmd("AutoConfig_0.ini"));
                 AutoConfigStruct slot3 = Document.configArr[3];
                 Assert.Equal("87089", slot3.ID);
-                Assert.Equal(new ArrayList { "2505400A4021F", "24VS221F", "24G00521F" }, slot3.ConfigCmd);
+                Assert.Equal(new ArrayList { "250540064021F", "24VS221F", "24G00521F" }, slot3.ConfigCmd);
+                Assert.Equal(5, slot3.ConfigDescrName.Count);
                 Assert.Equal("VW_SELECT_SAMPLE_FREQENCY", slot3.ConfigDescrName[4]);
                 Assert.Equal("Address(00) Baudrate(115200) Checksum(Disable)", slot3.ConfigDescr[2]);
                 Assert.Equal(new ArrayList { "2501400A0021F", "24VS021F", "24G0021F" }, Document.configArr[4].ConfigCmd);
                 Assert.Null(Document.configArr[0]);
 
-                // offline on a saved slot the checksum flag comes back from its first command
-                Assert.True(new Config_VW(VWCard(3), true).Checksum);
+                // offline on a saved slot baud rate and checksum come back from its first command
+                Config_VW saved = new Config_VW(VWCard(3), true);
+                Assert.True(saved.Checksum);
+                saved.GetConfig();
+                saved.UpdateAutoConfigCmd();
+                Document.Init();
+                Assert.True(Document.LoadAutoConfigCmd("AutoConfig_0.ini"));
+                Assert.Equal("250540064021F", Document.configArr[3].ConfigCmd[0]);
                 Assert.False(Document.LoadAutoConfigCmd("missing"));
             }
             finally

@@ -265,6 +265,9 @@ namespace LANNOTRA.Tests
             byte type = 0, baud = 0, format = 0;
             Assert.Equal(0, Protocol.GetModuleConfig(OnlineVWCardIO(), ref p, ref type, ref baud, ref format));
             Assert.Equal(0x40, format);
+            vw.StopBit = 2;
+            Assert.Equal(0, vw.UpdateModuleConfig());
+            Assert.Equal(2, vw.StopBit);
         }
 
         private static CIO OnlineVWCardIO()

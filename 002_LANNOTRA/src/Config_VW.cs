@@ -46,8 +46,7 @@ namespace LANNOTRA
       
         private bool OffLineFlag;
         /// <summary>
-        /// configList and descrList are appended to on every UpdateAutoConfigCmd call and never
-        /// cleared, so calling it twice saves each entry twice.
+        /// configList and descrList are filled anew on every UpdateAutoConfigCmd call.
         /// </summary>
         private System.Collections.ArrayList configList = new System.Collections.ArrayList();
         private System.Collections.ArrayList descrList = new System.Collections.ArrayList();
@@ -94,10 +93,13 @@ namespace LANNOTRA
                         offlineConfig = Document.configArr[(int)gIO.slotLocate];
                         useTypeCode = 0X40;
                         tmpTypeCode = useTypeCode;
-                        // Characters 8..9 of the first saved command are read as hex and bit 6 is
-                        // taken as the checksum flag. This fails if the string is shorter than 10
-                        // characters, and the catch below then leaves the defaults.
+                        // Characters 6..7 of the first saved command are the baud code, and of
+                        // characters 8..9, read as hex, bit 6 is taken as the checksum flag. This
+                        // fails if the string is shorter than 10 characters, and the catch below
+                        // then leaves the defaults.
                         byte checksum = (byte)Convert.ToByte(((string)offlineConfig.ConfigCmd[0]).Substring(8, 2), 16);
+                        useBaudrate = Convert.ToByte(((string)offlineConfig.ConfigCmd[0]).Substring(6, 2), 16);
+                        tmpBaudrate = useBaudrate;
                        
                         useChecksum = (byte)((checksum & 0X40) >> 6);
                         tmpChecksum = useChecksum;
@@ -134,7 +136,7 @@ namespace LANNOTRA
         /// <summary>
         /// Applies only to module ID 87089. For any other module it returns -1 and changes nothing.
         /// When online and the device rejects the value, the cached value falls back to
-        /// tmpTriggerTime, not to the previous value.
+        /// tmpTriggerTime, the value held before the call.
         /// </summary>
         public short SetTriggerTime(short triggerTime)
         {
@@ -145,6 +147,7 @@ namespace LANNOTRA
                 CmdDebug CmdRecord = new CmdDebug("SetVW_TriggerTime");
                 if (!OffLineFlag)
                 {
+                    tmpTriggerTime = useTriggerTime;
                     ret = VWProtocol.SetVW_TriggerTime(gIO, ref CmdRecord, triggerTime);
                     if (ret == 0)
                     {
@@ -182,6 +185,7 @@ namespace LANNOTRA
                 {
                     if (!OffLineFlag)
                     {
+                        tmpTriggerTime = useTriggerTime;
                         ret = VWProtocol.GetVW_TriggerTime(gIO, ref CmdRecord,  ref triggerTime);
                         if (ret == 0)
                         {
@@ -222,6 +226,7 @@ namespace LANNOTRA
                 CmdDebug CmdRecord = new CmdDebug("SetVW_FreqIndex");
                 if (!OffLineFlag)
                 {
+                    tmpFreqIndex = useFreqIndex;
                     ret = VWProtocol.SetVW_FreqIndex(gIO, ref CmdRecord, freqIndex);
                     if (ret == 0)
                     {
@@ -254,6 +259,7 @@ namespace LANNOTRA
                 {
                     if (!OffLineFlag)
                     {
+                        tmpFreqIndex = useFreqIndex;
                         ret = VWProtocol.GetVW_FreqIndex(gIO, ref CmdRecord,  ref freqIndex);
                         if (ret == 0)
                         {
@@ -359,6 +365,8 @@ namespace LANNOTRA
             String[] FreqTable = { "0.400Hz~3KHz", "0.45KHz~1.2KHz", "0.8KHz~2KHz", "1.4KHz~3.5KHz", "2.4KHz~6KHz" };
             try
             {
+                configList.Clear();
+                descrList.Clear();
                 configList.Add("ID");
                 descrList.Add(gIO.module.ID);
                 configList.Add("Firmware");
@@ -391,8 +399,8 @@ namespace LANNOTRA
 
         }
         /// <summary>
-        /// This is only online for protocol 0. Offline, it rebuilds writeList[0] with baud 0A and
-        /// checksum 0, because bytChecksum is never read in that path.
+        /// This is only online for protocol 0. Offline, it rebuilds writeList[0] from the held baud
+        /// rate, data format and checksum.
         /// </summary>
         public void GetConfig()
         {
@@ -464,7 +472,8 @@ namespace LANNOTRA
                 {
                     if (gIO.slotLocate >= 0)
                     {
-                        writeList[0]=string.Format("25{0:X2}{1:X2}0A{2:X2}21F",(gIO.slotLocate + 2),useTypeCode,bytChecksum);
+                        bytChecksum = (byte)((byte)useDataFormat + (byte)((byte)useChecksum << 6));
+                        writeList[0]=string.Format("25{0:X2}{1:X2}{2:X2}{3:X2}21F",(gIO.slotLocate + 2),useTypeCode,useBaudrate,bytChecksum);
                     }
 
                 }
@@ -533,7 +542,7 @@ namespace LANNOTRA
                             CmdRecord.cmdType = 0;
                             checkConfig = true;
                         }
-                        if (tmpBaudrate != useBaudrate || tmpChecksum != useChecksum || tmpParity != useParity)
+                        if (tmpBaudrate != useBaudrate || tmpChecksum != useChecksum || tmpParity != useParity || tmpStopBit != useStopBit)
                         {
                             CmdRecord.cmdType = 1;
                             checkConfig = true;
@@ -560,18 +569,17 @@ namespace LANNOTRA
                                     if (ret1 != 0)
                                     {
                                         EventCenter.UpdateAddress(0x00);
-                                        // The error text uses ret, which is 0 here, not ret1.
-                                        EventCenter.ConfigEvent((int)Var.enumEvent.Mistake, DateTime.Now.ToString() + " :: " + CmdRecord.cmdName + "Cmd=" + CmdRecord.cmd + "; Rec=" + CmdRecord.rec, "Error Code=" + ret.ToString() + " (" + Var.ErrorCodeStr[ret] + ")");
+                                        EventCenter.ConfigEvent((int)Var.enumEvent.Mistake, DateTime.Now.ToString() + " :: " + CmdRecord.cmdName + "Cmd=" + CmdRecord.cmd + "; Rec=" + CmdRecord.rec, "Error Code=" + ret1.ToString() + " (" + Var.ErrorCodeStr[ret1] + ")");
                                         return -1;
                                     }
                                     else
                                     {
-                                        // Baudrate, checksum, parity and stop bits are not copied
-                                        // into the "use" fields here, so the getters keep the old
-                                        // values until GetConfig reads them back.
                                         useNetAddress = tmpNetAddress;
                                         useTypeCode = tmpTypeCode;
-                                        
+                                        useBaudrate = tmpBaudrate;
+                                        useChecksum = tmpChecksum;
+                                        useParity = tmpParity;
+                                        useStopBit = tmpStopBit;
                                         useDataFormat = tmpDataFormat;
                                     }
                                 }
@@ -579,7 +587,10 @@ namespace LANNOTRA
                                 {
                                     useNetAddress = tmpNetAddress;
                                     useTypeCode = tmpTypeCode;
-                                    
+                                    useBaudrate = tmpBaudrate;
+                                    useChecksum = tmpChecksum;
+                                    useParity = tmpParity;
+                                    useStopBit = tmpStopBit;
                                     useDataFormat = tmpDataFormat;
                                 }
                             }
@@ -603,7 +614,10 @@ namespace LANNOTRA
                     bytChecksum = (byte)((byte)tmpDataFormat + (byte)((byte)tmpChecksum << 6));
                     useNetAddress = tmpNetAddress;
                     useTypeCode = tmpTypeCode;
-                  
+                    useBaudrate = tmpBaudrate;
+                    useChecksum = tmpChecksum;
+                    useParity = tmpParity;
+                    useStopBit = tmpStopBit;
                     useDataFormat = tmpDataFormat;
 
                 }
@@ -619,6 +633,7 @@ namespace LANNOTRA
             catch (Exception ex)
             {
                 EventCenter.Raise(ex.Message, "Exception at UpdateModuleConfig");
+                return (short)Var.Status.configfail;
             }
             return 0;
 
