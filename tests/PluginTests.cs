@@ -231,7 +231,7 @@ namespace LANNOTRA.Tests
                 Assert.NotNull(form.Icon);
                 Assert.Equal("0100", Find<TextBox>(form, "txtLibVer").Text);
                 Assert.Equal("0103", Find<TextBox>(form, "txtFirmware").Text);
-                Find<TextBox>(form, "txtPreset1").Text = "500";
+                Find<TextBox>(form, "txtPreset1").Text = "1F4";
                 Click(Find<Button>(form, "cmdPreset1"));
                 Pump(300);
                 Assert.Equal("500", Find<TextBox>(form, "txtCH01").Text);

@@ -17,9 +17,9 @@ namespace LANNOTRA
             try
             {
                 frmI8093W frmDemo = new frmI8093W(io);
+                frmDemo.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
                 if (frmDemo.ShowDialog() == DialogResult.OK)
                 {
-                    frmDemo.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
                 }
                 // A form shown with ShowDialog is not disposed on close.
                 frmDemo.Dispose();

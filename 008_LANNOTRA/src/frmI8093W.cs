@@ -99,6 +99,7 @@ namespace LANNOTRA
         {
             short ret = -1;
             slotIndex = slot;
+            activated = false;
             ret = pac8093W.Init(slotIndex);
             if (ret == 0)
             {
@@ -121,9 +122,9 @@ namespace LANNOTRA
             TextBox[] PresetTxts = { txtPreset0, txtPreset1, txtPreset2 };
             // Tag holds "0" to "2" and must match the order of the array above.
             short i = (short)(Convert.ToInt16(((Button)sender).Tag));
-            // Convert.ToInt32 reads the text as base 10. Empty or non-numeric text throws before
-            // anything reaches the card.
-            pac8093W.SetPreset(slotIndex, i, Convert.ToInt32(PresetTxts[i].Text));
+            // Convert.ToInt32 reads the text as base 16, as the label asks. Empty or non-hex text
+            // throws before anything reaches the card.
+            pac8093W.SetPreset(slotIndex, i, Convert.ToInt32(PresetTxts[i].Text, 16));
         }
 
         private void SetLatchIndex(object sender, EventArgs e)
