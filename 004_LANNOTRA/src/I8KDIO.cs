@@ -11,9 +11,9 @@ namespace LANNOTRA
             try
             {
                 frm8KDIO setIO = new frm8KDIO(io);
+                setIO.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
                 if (setIO.ShowDialog() == DialogResult.OK)
                 {
-                    setIO.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
                 }
                 // ShowDialog does not dispose the form, so it is released here.
                 setIO.Dispose();
