@@ -11,8 +11,8 @@ namespace LANNOTRA{
         public void Execute(CIO io, bool ifOffline) {
             try {
                 frmI8088W frm = new frmI8088W(io);
-                if (frm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-                    frm.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
+                frm.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
+                if (frm.ShowDialog() == System.Windows.Forms.DialogResult.OK) { }
                 // Disposal is needed because a form shown with ShowDialog is not disposed on
                 // close; it is skipped if an exception occurs first.
                 frm.Dispose();

@@ -203,6 +203,7 @@ namespace IOModule
 		{
 			short ret = -1;
 			slotIndex = slot;
+			activated = false;
 			ret = pac8088W.Init(slotIndex);
 			if (ret == 0)
 			{
