@@ -90,9 +90,9 @@ namespace LANNOTRA.Tests
             CIO rtu = LineModule(3, 1, 10, 0);
             Assert.Equal(0, IOAPI.doModbusCmd(rtu, new CmdDebug("rtu"), 3, new byte[] { 3, 0x46, 0 }, ref cnt, rec, ref wT));
             Assert.Equal("7024", System.Text.Encoding.ASCII.GetString(rec, 3, cnt - 5));
-            // an exception reply (function 0x83) is not the function asked
             // each try of a command leaves the retry setting for the next one
             rtu.retry = 3;
+            // an exception reply (function 0x83) is not the function asked
             Assert.Equal((short)EError.ModbusCmd, IOAPI.doModbusCmd(rtu, new CmdDebug("rtu"), 3, new byte[] { 3, 0x03, 0 }, ref cnt, rec, ref wT));
             Assert.Equal(3, rtu.retry);
 
