@@ -706,17 +706,18 @@ namespace LANNOTRA
                                 // Subitem indexes follow the LV column order: 0 COM, 1 Command, 2
                                 // Response, 3 Compared String, 4 Span, 5 Result, 6 Send Count, 7
                                 // Error Count, 8 Timeout Count.
-                                LV.Items[i.ToString()].SubItems[2].Text = tempstr[2];
-                                LV.Items[i.ToString()].SubItems[4].Text = tempstr[4];
-                                LV.Items[i.ToString()].SubItems[5].Text = tempstr[5];
+                                ListViewItem row = LV.Items[i.ToString()];
+                                row.SubItems[2].Text = tempstr[2];
+                                row.SubItems[4].Text = tempstr[4];
+                                row.SubItems[5].Text = tempstr[5];
 
-                                LV.Items[i.ToString()].SubItems[6].Text = temp.sendLoopCnt.ToString();
+                                row.SubItems[6].Text = temp.sendLoopCnt.ToString();
                                 LogContent += temp.sendLoopCnt.ToString() + ",";
 
-                                LV.Items[i.ToString()].SubItems[7].Text = temp.errorCnt.ToString();
+                                row.SubItems[7].Text = temp.errorCnt.ToString();
                                 LogContent += temp.errorCnt.ToString() + ",";
 
-                                LV.Items[i.ToString()].SubItems[8].Text = temp.timeoutCnt.ToString();
+                                row.SubItems[8].Text = temp.timeoutCnt.ToString();
                                 LogContent += temp.timeoutCnt.ToString() + ",";
                             }
                             #endregion
