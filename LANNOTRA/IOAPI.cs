@@ -73,7 +73,7 @@ namespace LANNOTRA
         {
             try
             {
-                bool ifAddNew = false;
+                bool ifExist = false;
                 int i;
                 ClientInterface tmp;
                 #region Setting Config
@@ -84,9 +84,9 @@ namespace LANNOTRA
                     {
                         if ((tmp.interfaceType == (int)EInterface.COM) && (tmp.portIndex == port))
                         {
-                            ifAddNew = true;
+                            ifExist = true;
                             tmp._IOPort.BaudRate = baudrate;
-                            tmp._IOPort.DataBits = (int)databit;
+                            tmp._IOPort.DataBits = databit;
                             if (stopbit == (byte)EStopBit.One)
                             {
                                 tmp._IOPort.StopBits = StopBits.One;
@@ -134,7 +134,7 @@ namespace LANNOTRA
                 }
                 #endregion
                 #region Default Configuration
-                if (ifAddNew == false)
+                if (ifExist == false)
                 {
                     SerialPort NewComPort;
                     ClientInterface client;
@@ -178,7 +178,7 @@ namespace LANNOTRA
         {
             try
             {
-                bool ifAddNew = false;
+                bool ifExist = false;
                 for (int i = 0; i < IOAPI.InterfaceContainer.Count; i++)
                 {
                     ClientInterface _client = InterfaceContainer[i];
@@ -188,11 +188,11 @@ namespace LANNOTRA
                         {
                             _client._IOPort.Open();
                         }
-                        ifAddNew = true;
+                        ifExist = true;
                         break;
                     }
                 }
-                if (ifAddNew == false)
+                if (ifExist == false)
                 {
                     SerialPort NewComPort;
                     NewComPort = new SerialPort();
@@ -250,14 +250,14 @@ namespace LANNOTRA
                             byte parity,
                             byte stopbit)
         {
-            bool ifAddNew = false;
+            bool ifExist = false;
             for (int i = 0; i < InterfaceContainer.Count; i++)
             {
                 ClientInterface _client = InterfaceContainer[i];
                 if ((_client.interfaceType == (int)EInterface.COM) && (_client.portIndex == port))
                     return false;
             } 
-            if (ifAddNew == false)
+            if (ifExist == false)
             {
                 #region Setting Config
                 SerialPort NewComPort;
@@ -518,7 +518,7 @@ namespace LANNOTRA
             byte Chksum = 0x00;
             int iIndex;
 
-            byte[] cmdStr = new byte[128];
+            byte[] cmdStr;
             byte[] send = new byte[128];
             byte[] recByte = new byte[1024];
             ClientInterface client = GetClient(io);
@@ -550,27 +550,26 @@ namespace LANNOTRA
                                 send[i] = cmdStr[i];
                             }
                             Chksum = (byte)(Chksum & 0xFF);
-                            LChksumL = (byte)(Chksum &
-                                              (byte)((byte)0x0F));
-                            Chksum = (byte)((int)Chksum >> 4);
-                            LChksumH = (byte)(Chksum & ((byte)0x0F));
+                            LChksumL = (byte)(Chksum & 0x0F);
+                            Chksum = (byte)(Chksum >> 4);
+                            LChksumH = (byte)(Chksum & 0x0F);
                             if (LChksumH >= 10)
                             {
-                                tmp = (byte)(LChksumH - ((byte)10) + ((byte)'A'));
+                                tmp = (byte)(LChksumH - 10 + 'A');
                             }
                             else
                             {
-                                tmp = (byte)(LChksumH + ((byte)'0'));
+                                tmp = (byte)(LChksumH + '0');
                             }
                             send[iIndex + 0] = tmp;
 
                             if (LChksumL >= 10)
                             {
-                                tmp = (byte)(LChksumL - ((byte)10) + ((byte)'A'));
+                                tmp = (byte)(LChksumL - 10 + 'A');
                             }
                             else
                             {
-                                tmp = (byte)(LChksumL + ((byte)'0'));
+                                tmp = (byte)(LChksumL + '0');
                             }
                             send[(iIndex + 1)] = tmp;
                             send[iIndex + 2] = (byte)'\r';
@@ -619,7 +618,7 @@ namespace LANNOTRA
                         #endregion // Send COmmand
                         #region Read Response
                         // Start READ Response
-                        System.Threading.Thread.Sleep((int)io.delayTime);
+                        System.Threading.Thread.Sleep(io.delayTime);
                         try
                         {
                             error = ReadResp(client, io, ref readCnt, recByte, ref wT);
@@ -635,7 +634,7 @@ namespace LANNOTRA
                             {
                                 if (readCnt != 0)
                                 {
-                                    byte TempChecksum = 0;;
+                                    byte TempChecksum = 0;
                                     String sTemp = AscArr2Str(recByte).TrimEnd('\0');
                                     if (io.useChecksum == (int)ECheckSum.Enable)
                                     {
@@ -662,7 +661,7 @@ namespace LANNOTRA
                                         // The ChechSum errro
                                         retry--;
                                         rec = sTemp;
-                                        error = (int)EError.ComCheckSum;
+                                        error = (short)EError.ComCheckSum;
                                     }
                                     else // DCON w/o checksum
                                     {
@@ -774,13 +773,12 @@ namespace LANNOTRA
                     if (io.useProtocol == (int)EProtocol.ModbusRTU)
                     {
                         bData = new byte[sendCnt];
-                        byte[] tmpArr = new byte[2];
                         for (int i = 0; i < sendCnt; i++)
                         {
                             command[i] = cmdByte[i];
                             bData[i] = cmdByte[i];
                         }
-                        tmpArr = Modbus.CalculateCrc(bData, (int)sendCnt);
+                        byte[] tmpArr = Modbus.CalculateCrc(bData, sendCnt);
                         p.cmd = cmdText + String.Format(" {0:X2}", tmpArr[0]) + " " + String.Format("{0:X2}", tmpArr[1]);
                         command[sendCnt] = tmpArr[0];
                         command[sendCnt + 1] = tmpArr[1];
@@ -788,7 +786,7 @@ namespace LANNOTRA
                         {
                             client._IOPort.DiscardOutBuffer();
                             client._IOPort.DiscardInBuffer();
-                            client._IOPort.Write(command, 0, (int)(sendCnt + 2));
+                            client._IOPort.Write(command, 0, sendCnt + 2);
                         }
                     }
                     else if (io.useProtocol == (int)EProtocol.ModbusASCII)
@@ -803,19 +801,18 @@ namespace LANNOTRA
                         tmp += String.Format("{0:X2}", Modbus.CalculateLrc(bData));
                         tmp += "\r\n";
 
-                        byte[] temByte = new byte[tmp.Length];
-                        temByte = Str2AscArr(tmp);
+                        byte[] temByte = Str2AscArr(tmp);
 
                         if (client._IOPort.IsOpen)
                         {
                             client._IOPort.DiscardOutBuffer();
                             client._IOPort.DiscardInBuffer();
-                            client._IOPort.Write(temByte, 0, (int)tmp.Length);
+                            client._IOPort.Write(temByte, 0, tmp.Length);
                         }
 
                     }
 
-                    System.Threading.Thread.Sleep((int)io.delayTime);
+                    System.Threading.Thread.Sleep(io.delayTime);
 
                     error = ReadResp(client, io, ref readCnt, readByte, ref wT);
 
@@ -825,8 +822,7 @@ namespace LANNOTRA
                         p.rec = String.Empty;
                         if (io.useProtocol == (int)EProtocol.ModbusRTU)
                         {
-                            byte[] tmpData = new byte[2];
-                            for (int i = 0; i < (int)readCnt; i++)
+                            for (int i = 0; i < readCnt; i++)
                             {
                                 recBuf[i] = readByte[i];
                                 p.rec += String.Format("{0:X2} ", recBuf[i]);
@@ -843,7 +839,7 @@ namespace LANNOTRA
                                 {
                                     bData[i] = recBuf[i];
                                 }
-                                tmpData = Modbus.CalculateCrc(bData, (int)readCnt - 2);
+                                byte[] tmpData = Modbus.CalculateCrc(bData, readCnt - 2);
                                 if (recBuf[readCnt - 2] != tmpData[0] ||
                                     recBuf[readCnt - 1] != tmpData[1])
                                 {
@@ -878,14 +874,13 @@ namespace LANNOTRA
                         }
                         else if (io.useProtocol == (int)EProtocol.ModbusASCII)
                         {
-                            if (readByte[0] != 58)
+                            if (readByte[0] != (byte)':')
                             {
                                 error = (short)EError.ModbusCmd;
                             }
                             else
                             {
-                                p.rec = String.Empty;
-                                p.rec = (AscArr2Str(readByte)).TrimEnd('\0');
+                                p.rec = AscArr2Str(readByte).TrimEnd('\0');
                                 byte[] tmp1 = Modbus.ModbusASCIIToByte(p.rec.Substring(1, readCnt - 3));
                                 for (int i = 0; i < tmp1.Length; i++)
                                 {
@@ -996,7 +991,7 @@ namespace LANNOTRA
         }
 
         //---------------------------------------------------------
-        //  name: GetClient(short interfaceType, float portIndex)
+        //  name: GetClient(short interfaceType, short portIndex)
         //  function: get client interface from container
         //  input: 
         //  output: None
