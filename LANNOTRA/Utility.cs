@@ -91,7 +91,7 @@ namespace LANNOTRA
             }
             catch (Exception ex)
             {
-                OSPlatform = 1;
+                OSPlatform = Platforms.enmWinNT;
                 Console.WriteLine("Exception to get platform ID " + ex.Message);
             }
 
@@ -114,8 +114,8 @@ namespace LANNOTRA
                 Assembly asm = Assembly.LoadFrom(path);
                 // CreateInstance returns null when the type is not found. The next call then
                 // throws, and the catch below reports it.
-                IPlugin plugin_01 = (IPlugin)asm.CreateInstance((dllName + '.' + dllClass).ToString());
-                plugin_01.Execute(null, false);
+                IPlugin plugin = (IPlugin)asm.CreateInstance(dllName + '.' + dllClass);
+                plugin.Execute(null, false);
                 return true;
             }
             catch (Exception ex)
@@ -160,11 +160,11 @@ namespace LANNOTRA
         /// </summary>
         public static bool OpenBackPlaneCom(ref short port)
         {
-            if (OSPlatform == 1)
+            if (OSPlatform == Platforms.enmWinNT)
             {
                 port = 0;
             }
-            else if (OSPlatform == 2 || OSPlatform == 3)
+            else if (OSPlatform == Platforms.enmWinCE || OSPlatform == Platforms.enmWinCE5)
             {
                 port = 1;
             }
@@ -208,11 +208,11 @@ namespace LANNOTRA
         public static void CloseBackPlaneCom()
         {
             short port = 0;
-            if (OSPlatform == 1)
+            if (OSPlatform == Platforms.enmWinNT)
             {
                 port = 0;
             }
-            else if (OSPlatform == 2 || OSPlatform == 3)
+            else if (OSPlatform == Platforms.enmWinCE || OSPlatform == Platforms.enmWinCE5)
             {
                 port = 1;
             }
@@ -231,13 +231,13 @@ namespace LANNOTRA
             byte slotStart = 0;
             byte slotEnd = 8;
             short backplanePort = 0;
-            if (OSPlatform == 1)
+            if (OSPlatform == Platforms.enmWinNT)
             {
                 slotStart = 0;
                 backplanePort = 0;
                 slotEnd = (byte)Platform.GetSlotCount();
             }
-            else if (OSPlatform == 2 || OSPlatform == 3)
+            else if (OSPlatform == Platforms.enmWinCE || OSPlatform == Platforms.enmWinCE5)
             {
                 backplanePort = 1;
                 slotStart = 1;
@@ -260,7 +260,7 @@ namespace LANNOTRA
                     io.usePort = backplanePort;
                     if (pnpString != string.Empty)
                     {
-                        io.module.ID = pnpString.ToString();
+                        io.module.ID = pnpString;
                         io.slotLocate = (short)slot;
                         Document.LoadModuleINI(io.module.ID, ref io);
                         AddIOToSearchPort(io);
@@ -362,7 +362,7 @@ namespace LANNOTRA
                  {
                      sOption.startAddress = 0;
                  }
-                 for (short slot = sOption.startAddress; slot <= sOption.endAddress; slot++)
+                 for (short address = sOption.startAddress; address <= sOption.endAddress; address++)
                  {
                      // Checked once per address. A stop request therefore takes effect only after
                      // every baud rate and protocol for the current address has been tried.
@@ -392,16 +392,14 @@ namespace LANNOTRA
                                      // rather than in a backplane slot.
                                      io.slotLocate = -1;
                                      io.usePort = port;
-                                     io.netAddress = slot;
+                                     io.netAddress = address;
                                      io.useTimeout = sOption.useTimeout;
-                                     // Codes used by this search: protocol 0 DCON, 1 RTU, 3 ASCII;
-                                     // parity 0 none, 1 odd, 2 even, matching the option names.
-                                     io.useProtocol = 0;
-                                     io.useChecksum = 0;
+                                     io.useProtocol = (short)EProtocol.DCON;
+                                     io.useChecksum = (short)ECheckSum.Disable;
                                      io.useBaudrate = b;
                                      io.useDataBit = 8;
-                                     io.useParity = 0;
-                                     io.useStopBit = 1;
+                                     io.useParity = (short)EParity.None;
+                                     io.useStopBit = (short)EStopBit.One;
                                      IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                      ret = Protocol.GetModuleName(io, ref pnpString);
                                      // A name of three characters or fewer counts as no module,
@@ -421,14 +419,14 @@ namespace LANNOTRA
                                      CIO io = new CIO();
                                      io.slotLocate = -1;
                                      io.usePort = port;
-                                     io.netAddress = slot;
+                                     io.netAddress = address;
                                      io.useTimeout = sOption.useTimeout;
-                                     io.useProtocol = 0;
-                                     io.useChecksum = 0;
+                                     io.useProtocol = (short)EProtocol.DCON;
+                                     io.useChecksum = (short)ECheckSum.Disable;
                                      io.useBaudrate = b;
                                      io.useDataBit = 8;
-                                     io.useParity = 0;
-                                     io.useStopBit = 2;
+                                     io.useParity = (short)EParity.None;
+                                     io.useStopBit = (short)EStopBit.Two;
                                      IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                      ret = Protocol.GetModuleName(io, ref pnpString);
                                      if (ret == 0 && pnpString.Length > 3)
@@ -443,14 +441,14 @@ namespace LANNOTRA
                                      CIO io = new CIO();
                                      io.slotLocate = -1;
                                      io.usePort = port;
-                                     io.netAddress = slot;
+                                     io.netAddress = address;
                                      io.useTimeout = sOption.useTimeout;
-                                     io.useProtocol = 0;
-                                     io.useChecksum = 0;
+                                     io.useProtocol = (short)EProtocol.DCON;
+                                     io.useChecksum = (short)ECheckSum.Disable;
                                      io.useBaudrate = b;
                                      io.useDataBit = 8;
-                                     io.useParity = 2;
-                                     io.useStopBit = 1;
+                                     io.useParity = (short)EParity.Even;
+                                     io.useStopBit = (short)EStopBit.One;
                                      IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                      ret = Protocol.GetModuleName(io, ref pnpString);
                                      if (ret == 0 && pnpString.Length > 3)
@@ -464,14 +462,14 @@ namespace LANNOTRA
                                      CIO io = new CIO();
                                      io.slotLocate = -1;
                                      io.usePort = port;
-                                     io.netAddress = slot;
+                                     io.netAddress = address;
                                      io.useTimeout = sOption.useTimeout;
-                                     io.useProtocol = 0;
-                                     io.useChecksum = 0;
+                                     io.useProtocol = (short)EProtocol.DCON;
+                                     io.useChecksum = (short)ECheckSum.Disable;
                                      io.useBaudrate = b;
                                      io.useDataBit = 8;
-                                     io.useParity = 1;
-                                     io.useStopBit = 1;
+                                     io.useParity = (short)EParity.Odd;
+                                     io.useStopBit = (short)EStopBit.One;
                                      IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                      ret = Protocol.GetModuleName(io, ref pnpString);
                                      if (ret == 0 && pnpString.Length > 3)
@@ -494,14 +492,14 @@ namespace LANNOTRA
                                      CIO io = new CIO();
                                      io.slotLocate = -1;
                                      io.usePort = port;
-                                     io.netAddress = slot;
+                                     io.netAddress = address;
                                      io.useTimeout = sOption.useTimeout;
-                                     io.useProtocol = 0;
+                                     io.useProtocol = (short)EProtocol.DCON;
                                      io.useBaudrate = b;
                                      io.useDataBit = 8;
-                                     io.useParity = 0;
-                                     io.useStopBit = 1;
-                                     io.useChecksum = 1;
+                                     io.useParity = (short)EParity.None;
+                                     io.useStopBit = (short)EStopBit.One;
+                                     io.useChecksum = (short)ECheckSum.Enable;
                                      IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                      ret = Protocol.GetModuleName(io, ref pnpString);
                                      if (ret == 0 && pnpString.Length > 3)
@@ -516,14 +514,14 @@ namespace LANNOTRA
                                      CIO io = new CIO();
                                      io.slotLocate = -1;
                                      io.usePort = port;
-                                     io.netAddress = slot;
+                                     io.netAddress = address;
                                      io.useTimeout = sOption.useTimeout;
-                                     io.useProtocol = 0;
+                                     io.useProtocol = (short)EProtocol.DCON;
                                      io.useBaudrate = b;
                                      io.useDataBit = 8;
-                                     io.useParity = 0;
-                                     io.useStopBit = 2;
-                                     io.useChecksum = 1;
+                                     io.useParity = (short)EParity.None;
+                                     io.useStopBit = (short)EStopBit.Two;
+                                     io.useChecksum = (short)ECheckSum.Enable;
                                      IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                      ret = Protocol.GetModuleName(io, ref pnpString);
                                      if (ret == 0 && pnpString.Length > 3)
@@ -538,14 +536,14 @@ namespace LANNOTRA
                                      CIO io = new CIO();
                                      io.slotLocate = -1;
                                      io.usePort = port;
-                                     io.netAddress = slot;
+                                     io.netAddress = address;
                                      io.useTimeout = sOption.useTimeout;
-                                     io.useProtocol = 0;
+                                     io.useProtocol = (short)EProtocol.DCON;
                                      io.useBaudrate = b;
                                      io.useDataBit = 8;
-                                     io.useParity = 2;
-                                     io.useStopBit = 1;
-                                     io.useChecksum = 1;
+                                     io.useParity = (short)EParity.Even;
+                                     io.useStopBit = (short)EStopBit.One;
+                                     io.useChecksum = (short)ECheckSum.Enable;
                                      IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                      ret = Protocol.GetModuleName(io, ref pnpString);
                                      if (ret == 0 && pnpString.Length > 3)
@@ -559,14 +557,14 @@ namespace LANNOTRA
                                      CIO io = new CIO();
                                      io.slotLocate = -1;
                                      io.usePort = port;
-                                     io.netAddress = slot;
+                                     io.netAddress = address;
                                      io.useTimeout = sOption.useTimeout;
-                                     io.useProtocol = 0;
+                                     io.useProtocol = (short)EProtocol.DCON;
                                      io.useBaudrate = b;
                                      io.useDataBit = 8;
-                                     io.useParity = 1;
-                                     io.useStopBit = 1;
-                                     io.useChecksum = 1;
+                                     io.useParity = (short)EParity.Odd;
+                                     io.useStopBit = (short)EStopBit.One;
+                                     io.useChecksum = (short)ECheckSum.Enable;
                                      IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                      ret = Protocol.GetModuleName(io, ref pnpString);
                                      if (ret == 0 && pnpString.Length > 3)
@@ -591,14 +589,14 @@ namespace LANNOTRA
                                  CIO io = new CIO();
                                  io.slotLocate = -1;
                                  io.usePort = port;
-                                 io.netAddress = slot;
+                                 io.netAddress = address;
                                  io.useTimeout = sOption.useTimeout;
-                                 io.useProtocol = 1;
+                                 io.useProtocol = (short)EProtocol.ModbusRTU;
                                  io.useBaudrate = b;
                                  io.useDataBit = 8;
-                                 io.useParity = 0;
-                                 io.useStopBit = 1;
-                                 io.useChecksum = 0;
+                                 io.useParity = (short)EParity.None;
+                                 io.useStopBit = (short)EStopBit.One;
+                                 io.useChecksum = (short)ECheckSum.Disable;
                                  IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
@@ -613,15 +611,15 @@ namespace LANNOTRA
                                  CIO io = new CIO();
                                  io.slotLocate = -1;
                                  io.usePort = port;
-                                 io.netAddress = slot;
+                                 io.netAddress = address;
 
                                  io.useTimeout = sOption.useTimeout;
-                                 io.useProtocol = 1;
+                                 io.useProtocol = (short)EProtocol.ModbusRTU;
                                  io.useBaudrate = b;
                                  io.useDataBit = 8;
-                                 io.useParity = 0;
-                                 io.useChecksum = 0;
-                                 io.useStopBit = 2;
+                                 io.useParity = (short)EParity.None;
+                                 io.useChecksum = (short)ECheckSum.Disable;
+                                 io.useStopBit = (short)EStopBit.Two;
                                  IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
@@ -636,14 +634,14 @@ namespace LANNOTRA
                                  CIO io = new CIO();
                                  io.slotLocate = -1;
                                  io.usePort = port;
-                                 io.netAddress = slot;
+                                 io.netAddress = address;
                                  io.useTimeout = sOption.useTimeout;
-                                 io.useProtocol = 1;
+                                 io.useProtocol = (short)EProtocol.ModbusRTU;
                                  io.useBaudrate = b;
                                  io.useDataBit = 8;
-                                 io.useChecksum = 0;
-                                 io.useParity = 2;
-                                 io.useStopBit = 1;
+                                 io.useChecksum = (short)ECheckSum.Disable;
+                                 io.useParity = (short)EParity.Even;
+                                 io.useStopBit = (short)EStopBit.One;
                                  IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
@@ -657,14 +655,14 @@ namespace LANNOTRA
                                  CIO io = new CIO();
                                  io.slotLocate = -1;
                                  io.usePort = port;
-                                 io.netAddress = slot;
+                                 io.netAddress = address;
                                  io.useTimeout = sOption.useTimeout;
-                                 io.useProtocol = 1;
+                                 io.useProtocol = (short)EProtocol.ModbusRTU;
                                  io.useBaudrate = b;
                                  io.useDataBit = 8;
-                                 io.useChecksum = 0;
-                                 io.useParity = 1;
-                                 io.useStopBit = 1;
+                                 io.useChecksum = (short)ECheckSum.Disable;
+                                 io.useParity = (short)EParity.Odd;
+                                 io.useStopBit = (short)EStopBit.One;
                                  IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
@@ -685,14 +683,14 @@ namespace LANNOTRA
                                  CIO io = new CIO();
                                  io.slotLocate = -1;
                                  io.usePort = port;
-                                 io.netAddress = slot;
+                                 io.netAddress = address;
                                  io.useTimeout = sOption.useTimeout;
-                                 io.useProtocol = 3;
+                                 io.useProtocol = (short)EProtocol.ModbusASCII;
                                  io.useBaudrate = b;
                                  io.useDataBit = 8;
-                                 io.useParity = 0;
-                                 io.useStopBit = 1;
-                                 io.useChecksum = 0;
+                                 io.useParity = (short)EParity.None;
+                                 io.useStopBit = (short)EStopBit.One;
+                                 io.useChecksum = (short)ECheckSum.Disable;
                                  IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
@@ -707,14 +705,14 @@ namespace LANNOTRA
                                  CIO io = new CIO();
                                  io.slotLocate = -1;
                                  io.usePort = port;
-                                 io.netAddress = slot;
+                                 io.netAddress = address;
                                  io.useTimeout = sOption.useTimeout;
-                                 io.useProtocol = 3;
+                                 io.useProtocol = (short)EProtocol.ModbusASCII;
                                  io.useBaudrate = b;
                                  io.useDataBit = 8;
-                                 io.useParity = 0;
-                                 io.useChecksum = 0;
-                                 io.useStopBit = 2;
+                                 io.useParity = (short)EParity.None;
+                                 io.useChecksum = (short)ECheckSum.Disable;
+                                 io.useStopBit = (short)EStopBit.Two;
                                  IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
@@ -729,14 +727,14 @@ namespace LANNOTRA
                                  CIO io = new CIO();
                                  io.slotLocate = -1;
                                  io.usePort = port;
-                                 io.netAddress = slot;
+                                 io.netAddress = address;
                                  io.useTimeout = sOption.useTimeout;
-                                 io.useProtocol = 3;
+                                 io.useProtocol = (short)EProtocol.ModbusASCII;
                                  io.useBaudrate = b;
                                  io.useDataBit = 8;
-                                 io.useParity = 2;
-                                 io.useChecksum = 0;
-                                 io.useStopBit = 1;
+                                 io.useParity = (short)EParity.Even;
+                                 io.useChecksum = (short)ECheckSum.Disable;
+                                 io.useStopBit = (short)EStopBit.One;
                                  IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
@@ -750,14 +748,14 @@ namespace LANNOTRA
                                  CIO io = new CIO();
                                  io.slotLocate = -1;
                                  io.usePort = port;
-                                 io.netAddress = slot;
+                                 io.netAddress = address;
                                  io.useTimeout = sOption.useTimeout;
-                                 io.useProtocol = 3;
+                                 io.useProtocol = (short)EProtocol.ModbusASCII;
                                  io.useBaudrate = b;
                                  io.useDataBit = 8;
-                                 io.useParity = 1;
-                                 io.useChecksum = 0;
-                                 io.useStopBit = 1;
+                                 io.useParity = (short)EParity.Odd;
+                                 io.useChecksum = (short)ECheckSum.Disable;
+                                 io.useStopBit = (short)EStopBit.One;
                                  IOAPI.uart_ChangeFormat(port, (byte)io.useDataBit, (byte)io.useParity, (byte)io.useStopBit);
                                  ret = Protocol.GetModuleName(io, ref pnpString);
                                  if (ret == 0 && pnpString.Length > 3)
@@ -820,11 +818,11 @@ namespace LANNOTRA
             // DCON modules report their protocol through GetModuleProtocol, and the others through
             // GetCommunicationPara, where a reported type of 0 is stored as 1. A failed query
             // stores 0 in either case.
-            if (io.useProtocol == 0)
+            if (io.useProtocol == (short)EProtocol.DCON)
             {
                 //get protocol of io  
-                CmdDebug cmdDegug = new CmdDebug("GetModuleProtocol");
-                ret = Protocol.GetModuleProtocol(io, ref cmdDegug, ref protocol, ref module_Type);
+                CmdDebug cmdDebug = new CmdDebug("GetModuleProtocol");
+                ret = Protocol.GetModuleProtocol(io, ref cmdDebug, ref protocol, ref module_Type);
                 if (ret != 0)
                 {
                     io.supportedProtocol = 0;
@@ -838,8 +836,8 @@ namespace LANNOTRA
             {
                 byte cParity = 0;
                 byte cStopBit = 0;
-                CmdDebug cmdDegug = new CmdDebug("GetCommunicationPara");
-                ret = Protocol.GetCommunicationPara(io, ref cmdDegug, ref cParity, ref cStopBit, ref protocol, ref module_Type);
+                CmdDebug cmdDebug = new CmdDebug("GetCommunicationPara");
+                ret = Protocol.GetCommunicationPara(io, ref cmdDebug, ref cParity, ref cStopBit, ref protocol, ref module_Type);
                 if (ret != 0)
                 {
                     io.supportedProtocol = 0;
@@ -866,8 +864,7 @@ namespace LANNOTRA
             // Hex(255, 0) is "FF". A negative value prints its 32-bit two's complement, so -1
             // gives "FFFFFFFF".
             string DataStr = string.Empty;
-            int cnt = Cnt;
-            switch (cnt)
+            switch (Cnt)
             {
                 case 0:
                     DataStr = string.Format("{0:X}", data);
