@@ -70,7 +70,7 @@ namespace LANNOTRA
                 // bit.
                 try
                 {
-                    if (IOAPI.uart_Open(BackPlaneComport, 115200,8, 0, 1) == 0)
+                    if (IOAPI.uart_Open(BackPlaneComport, 115200, 8, (byte)EParity.None, (byte)EStopBit.One) == 0)
                     {
                         // Always scans slots 0..7, whatever the platform's slot count.
                         for (byte slot = 0; slot < 8; slot++)
@@ -121,9 +121,9 @@ namespace LANNOTRA
                                 io.module.ID = strTemp;
                                 io.slotLocate = slot;
                                 io.usePort = BackPlaneComport;
-                                io.useProtocol = 0;
+                                io.useProtocol = (short)EProtocol.DCON;
                                 io.useTimeout = 200;
-                                io.useChecksum = 0;
+                                io.useChecksum = (short)ECheckSum.Disable;
                                 Console.WriteLine("id = {0}", strTemp);
                                 for (int i = 0; i < cmdCount; i++)
                                 {
@@ -138,20 +138,19 @@ namespace LANNOTRA
                                     // follow.
                                     char lastChar = Convert.ToChar(Convert.ToInt16(cmdStr.Substring(cmdStr.Length - 3, 2), 16));
                                     char factoryChar = Convert.ToChar(Convert.ToInt16(cmdStr.Substring(0, 2), 16));
-                                    char factoryDefault = factoryChar;
-                                    string cmd = factoryDefault.ToString() + "00" + cmdStr.Substring(2, cmdStr.Length - 5);
+                                    string cmd = factoryChar.ToString() + "00" + cmdStr.Substring(2, cmdStr.Length - 5);
                                     CmdDebug cDebug = new CmdDebug((string)Document.configArr[slot].ConfigDescrName[i]);
                                     result = IOAPI.doDCONCmd(io, cDebug, ref comport, cmd, ref cmdRcv, ref res1);
                                     Console.WriteLine("slot[{0}] cmd{1}= {2} cmd={3}rec={4}", slot, i, cmdStr, cmd, cmdRcv);
                                     Document.configArr[slot].DebugCmd.Add(cmd);
                                     Document.configArr[slot].DebugRec.Add(cmdRcv);
                                     // A result of 0 counts as CMDOK unless the reply starts with "?"
-                                    // or is a lone "!"; those, and result 12, count as CMDFAILED. 15
-                                    // maps to CMDNORESPONSE and 17 to CMDCHECKSUMERROR, while 16 and
-                                    // all other codes leave CMDNOEXECUTE.
+                                    // or is a lone "!"; those, and DataFormat, count as CMDFAILED.
+                                    // Timeout maps to CMDNORESPONSE and ComCheckSum to
+                                    // CMDCHECKSUMERROR, while 16 and all other codes leave CMDNOEXECUTE.
                                     switch (result)
                                     {
-                                        case 0:
+                                        case (short)EError.NoError:
                                             if (cmdRcv.Substring(0, 1) == "?")
                                             {
                                                 Document.configArr[slot].CmdExecuteStatus[i] = CMDFAILED;
@@ -164,15 +163,15 @@ namespace LANNOTRA
                                             }
                                             Document.configArr[slot].CmdExecuteStatus[i] = CMDOK;
                                             continue;
-                                        case 12:
+                                        case (short)EError.DataFormat:
                                             Document.configArr[slot].CmdExecuteStatus[i] = CMDFAILED;
                                             continue;
-                                        case 15:
+                                        case (short)EError.Timeout:
                                             Document.configArr[slot].CmdExecuteStatus[i] = CMDNORESPONSE;
                                             continue;
                                         case 16:
                                             continue;
-                                        case 17:
+                                        case (short)EError.ComCheckSum:
                                             Document.configArr[slot].CmdExecuteStatus[i] = CMDCHECKSUMERROR;
                                             break;
                                         default:

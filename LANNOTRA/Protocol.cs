@@ -120,16 +120,16 @@ namespace LANNOTRA
         //====================================================================
         public static short GetModuleName(short slot, ref CIO io)
         {
-            io.usePort = (short)((Utility.OSPlatform == 2 || Utility.OSPlatform == 3) ? 1 : 0);
+            io.usePort = (short)((Utility.OSPlatform == Platforms.enmWinCE || Utility.OSPlatform == Platforms.enmWinCE5) ? 1 : 0);
             io.slotLocate = slot;
             io.netAddress = 0;
             io.useInterface = (short)EInterface.COM;
             io.useProtocol = (short)EProtocol.DCON;
             io.useBaudrate = (int)EBaudrate.B115200;
             io.useDataBit = 8;
-            io.useParity = 0;
-            io.useStopBit = 1;
-            io.useChecksum = 0;
+            io.useParity = (short)EParity.None;
+            io.useStopBit = (short)EStopBit.One;
+            io.useChecksum = (short)ECheckSum.Disable;
             io.useTimeout = 200;
             string name = String.Empty;
             short ret = GetModuleName(io, ref name);
