@@ -68,8 +68,6 @@ namespace LANNOTRA
             assemName = nameObj.Name;
             assemVer = nameObj.Version.ToString();
             protoVer = Protocol.GetVersion();
-            // Get Module Name
-            string useID;
 
 
             try
@@ -85,19 +83,18 @@ namespace LANNOTRA
                 gIO = io;
                 gIO.useTimeout = 3000;
                 OffLineFlag = ifOffline;
-                useID = io.module.ID;
                 if (OffLineFlag)
                 {
-                    if (Document.configArr[(int)gIO.slotLocate] != null && Document.configArr[(int)gIO.slotLocate].ID == gIO.module.ID)
+                    if (Document.configArr[gIO.slotLocate] != null && Document.configArr[gIO.slotLocate].ID == gIO.module.ID)
                     {
-                        offlineConfig = Document.configArr[(int)gIO.slotLocate];
+                        offlineConfig = Document.configArr[gIO.slotLocate];
                         useTypeCode = 0X40;
                         tmpTypeCode = useTypeCode;
                         // Characters 6..7 of the first saved command are the baud code, and of
                         // characters 8..9, read as hex, bit 6 is taken as the checksum flag. This
                         // fails if the string is shorter than 10 characters, and the catch below
                         // then leaves the defaults.
-                        byte checksum = (byte)Convert.ToByte(((string)offlineConfig.ConfigCmd[0]).Substring(8, 2), 16);
+                        byte checksum = Convert.ToByte(((string)offlineConfig.ConfigCmd[0]).Substring(8, 2), 16);
                         useBaudrate = Convert.ToByte(((string)offlineConfig.ConfigCmd[0]).Substring(6, 2), 16);
                         tmpBaudrate = useBaudrate;
                        
@@ -108,10 +105,10 @@ namespace LANNOTRA
                     else
                     {
                         // A new offline slot starts with checksum and data format off.
-                        byte checksum = (byte)0X00;
+                        byte checksum = 0X00;
                         useChecksum = (byte)((checksum & 0X40) >> 6);
                         tmpChecksum = useChecksum;
-                        useDataFormat = (byte)0x00;
+                        useDataFormat = 0x00;
                         tmpDataFormat = useDataFormat;
 
                     }
@@ -374,7 +371,7 @@ namespace LANNOTRA
                 configList.Add("MODULE_COMMUNICATION");
                 // Baudrate and checksum are used as indexes into lookup tables, so an out-of-range
                 // code throws and lands in the catch.
-                descrList.Add(string.Format("Address({0:X2}) Baudrate({1}) Checksum({2})", gIO.netAddress, Var.BaudRateSelection[(int)gIO.useBaudrate], Var.checksumStr[(int)gIO.useChecksum]));
+                descrList.Add(string.Format("Address({0:X2}) Baudrate({1}) Checksum({2})", gIO.netAddress, Var.BaudRateSelection[gIO.useBaudrate], Var.checksumStr[gIO.useChecksum]));
 
                 configList.Add("VW_TRIGGERTIME");
                 descrList.Add(string.Format("VW TRIGGER TIME{0}",useTriggerTime));
@@ -385,7 +382,7 @@ namespace LANNOTRA
                 if (OffLineFlag)
                 {
                     Document.AddSlotAutoConfigCmd("AutoConfig_" + gIO.usePort.ToString() + ".ini",
-                         (int)gIO.slotLocate, gIO.module.ID, writeList, configList, descrList);
+                         gIO.slotLocate, gIO.module.ID, writeList, configList, descrList);
                     Document.SaveSlotAutoConfigCmd("AutoConfig_" + gIO.usePort.ToString());
                 }
 
@@ -416,7 +413,7 @@ namespace LANNOTRA
 
                 if (!OffLineFlag)
                 {
-                    if (useProtocol == 0)
+                    if (useProtocol == (byte)EProtocol.DCON)
                     {
                         // The bt byte packs the baud code in its low 6 bits and the
                         // parity/stop-bit mode in its top 2 bits.
@@ -431,28 +428,28 @@ namespace LANNOTRA
                             switch (bt & 0xC0)
                             {
                                 case 0x00:
-                                    useParity = 0;
-                                    tmpParity = 0;
-                                    useStopBit = 1;
-                                    tmpStopBit = 1;
+                                    useParity = (byte)EParity.None;
+                                    tmpParity = (byte)EParity.None;
+                                    useStopBit = (byte)EStopBit.One;
+                                    tmpStopBit = (byte)EStopBit.One;
                                     break;
                                 case 0x40:
-                                    useParity = 0;
-                                    tmpParity = 0;
-                                    useStopBit = 2;
-                                    tmpStopBit = 2;
+                                    useParity = (byte)EParity.None;
+                                    tmpParity = (byte)EParity.None;
+                                    useStopBit = (byte)EStopBit.Two;
+                                    tmpStopBit = (byte)EStopBit.Two;
                                     break;
                                 case 0x80:
-                                    useParity = 2;
-                                    tmpParity = 2;
-                                    useStopBit = 1;
-                                    tmpStopBit = 1;
+                                    useParity = (byte)EParity.Even;
+                                    tmpParity = (byte)EParity.Even;
+                                    useStopBit = (byte)EStopBit.One;
+                                    tmpStopBit = (byte)EStopBit.One;
                                     break;
                                 case 0xC0:
-                                    useParity = 1;
-                                    tmpParity = 1;
-                                    useStopBit = 1;
-                                    tmpStopBit = 1;
+                                    useParity = (byte)EParity.Odd;
+                                    tmpParity = (byte)EParity.Odd;
+                                    useStopBit = (byte)EStopBit.One;
+                                    tmpStopBit = (byte)EStopBit.One;
                                     break;
                             }
                            
@@ -462,7 +459,7 @@ namespace LANNOTRA
                             // Bit 6 of the returned checksum byte is the checksum flag, e.g. 0x40
                             // gives 1.
                             tmpChecksum = (byte)((bytChecksum & 0X40) >> 6);
-                            tmpDataFormat = (byte)0x00;
+                            tmpDataFormat = 0x00;
 
                         }
 
@@ -472,7 +469,7 @@ namespace LANNOTRA
                 {
                     if (gIO.slotLocate >= 0)
                     {
-                        bytChecksum = (byte)((byte)useDataFormat + (byte)((byte)useChecksum << 6));
+                        bytChecksum = (byte)(useDataFormat + (useChecksum << 6));
                         writeList[0]=string.Format("25{0:X2}{1:X2}{2:X2}{3:X2}21F",(gIO.slotLocate + 2),useTypeCode,useBaudrate,bytChecksum);
                     }
 
@@ -506,17 +503,17 @@ namespace LANNOTRA
 
                 if (!OffLineFlag)
                 {
-                    if (useProtocol == 0)
+                    if (useProtocol == (byte)EProtocol.DCON)
                     {
                         CmdRecord = new CmdDebug("SetModuleConfig");
                         // The checksum byte is dataFormat plus the checksum flag shifted into bit
                         // 6. For example, format 0 with checksum on gives 0x40.
-                        byte m_Checksum = (byte)((byte)useDataFormat + (byte)((byte)useChecksum << 6));
-                        bytChecksum = (byte)((byte)tmpDataFormat + (byte)((byte)tmpChecksum << 6));
+                        byte useChecksumByte = (byte)(useDataFormat + (useChecksum << 6));
+                        bytChecksum = (byte)(tmpDataFormat + (tmpChecksum << 6));
                         // Two stop bits take priority over parity, so parity is dropped when
                         // tmpStopBit is 2. The code is shifted into the top two bits of the baud
                         // byte below.
-                        if (tmpStopBit == 2)
+                        if (tmpStopBit == (byte)EStopBit.Two)
                         {
                             bt = 0x01;
                         }
@@ -524,20 +521,20 @@ namespace LANNOTRA
                         {
                             switch (tmpParity)
                             {
-                                case 0:
+                                case (byte)EParity.None:
                                     bt = 0x00;
                                     break;
-                                case 1:
+                                case (byte)EParity.Odd:
                                     bt = 0x03;
                                     break;
-                                case 2:
+                                case (byte)EParity.Even:
                                     bt = 0x02;
                                     break;
                             }
                         }
                         // If both conditions hold, the second assignment wins and cmdType ends up
                         // as 1.
-                        if (m_Checksum != bytChecksum || tmpNetAddress != useNetAddress)
+                        if (useChecksumByte != bytChecksum || tmpNetAddress != useNetAddress)
                         {
                             CmdRecord.cmdType = 0;
                             checkConfig = true;
@@ -551,7 +548,7 @@ namespace LANNOTRA
                         {
                             // For example, baud 0x0A with parity code 3 is sent as 0x0A + 0xC0 =
                             // 0xCA.
-                            ret = Protocol.SetModuleConfig(gIO, ref CmdRecord, tmpNetAddress, (byte)tmpTypeCode, (byte)((byte)tmpBaudrate + (bt << 6)), bytChecksum);
+                            ret = Protocol.SetModuleConfig(gIO, ref CmdRecord, tmpNetAddress, tmpTypeCode, (byte)(tmpBaudrate + (bt << 6)), bytChecksum);
 
                             if (ret != 0)
                             {
@@ -611,7 +608,7 @@ namespace LANNOTRA
                 }
                 else
                 {
-                    bytChecksum = (byte)((byte)tmpDataFormat + (byte)((byte)tmpChecksum << 6));
+                    bytChecksum = (byte)(tmpDataFormat + (tmpChecksum << 6));
                     useNetAddress = tmpNetAddress;
                     useTypeCode = tmpTypeCode;
                     useBaudrate = tmpBaudrate;
