@@ -21,18 +21,18 @@ namespace LANNOTRA
 	/// </summary>
 	public class frm_Logger : System.Windows.Forms.Form
 	{
-       private const short PROTOCOL_DCON = 0;
-       private const short PROTOCOL_RTU = 1;
+       private const short PROTOCOL_DCON = (short)EProtocol.DCON;
+       private const short PROTOCOL_RTU = (short)EProtocol.ModbusRTU;
        /// <summary>
        /// ASCII is 3, not 2, so the protocol combo index can't be stored directly for it; see the
        /// mapping in btnAdd_Click and lstCmd_SelectedIndexChanged.
        /// </summary>
-       private const short PROTOCOL_ASCII = 3;
+       private const short PROTOCOL_ASCII = (short)EProtocol.ModbusASCII;
        /// <summary>
        /// A return code from doDCONCmd equal to this counts as a timeout; any other code is treated
        /// as a reply and compared.
        /// </summary>
-       private const short UIC_ERR_TIMEOUT = 15;
+       private const short UIC_ERR_TIMEOUT = (short)EError.Timeout;
 
        /// <summary>
        /// Each entry is a LogPattern. The order matches lstCmd row for row and LV row for row, so
@@ -230,26 +230,26 @@ namespace LANNOTRA
             if (cboFormat.SelectedIndex == 0)//8N1
             {
                 temp.io.useDataBit = 8;
-                temp.io.useParity = 0;
-                temp.io.useStopBit = 1;
+                temp.io.useParity = (short)EParity.None;
+                temp.io.useStopBit = (short)EStopBit.One;
             }
             else if (cboFormat.SelectedIndex == 1)//8N2
             {
                 temp.io.useDataBit = 8;
-                temp.io.useParity = 0;
-                temp.io.useStopBit = 2;
+                temp.io.useParity = (short)EParity.None;
+                temp.io.useStopBit = (short)EStopBit.Two;
             }
             else if (cboFormat.SelectedIndex == 2)//8E1
             {
                 temp.io.useDataBit = 8;
-                temp.io.useParity = 2;
-                temp.io.useStopBit = 1;
+                temp.io.useParity = (short)EParity.Even;
+                temp.io.useStopBit = (short)EStopBit.One;
             }
             else if (cboFormat.SelectedIndex == 3)//8O1
             {
                 temp.io.useDataBit = 8;
-                temp.io.useParity = 1;
-                temp.io.useStopBit = 1;
+                temp.io.useParity = (short)EParity.Odd;
+                temp.io.useStopBit = (short)EStopBit.One;
             }
             //timeout, timespan
             temp.io.useTimeout = Convert.ToInt16(txtTimeout.Text);
@@ -338,15 +338,15 @@ namespace LANNOTRA
             else
                 MessageBox.Show("Unknow Protocol " + value.io.useProtocol.ToString(), "Error");
 
-            if (value.io.useStopBit == 2)
+            if (value.io.useStopBit == (short)EStopBit.Two)
             {
                 cboFormat.SelectedIndex = 1;
             }
             else//1 parity,1 stopbit
             {
-                if (value.io.useParity == 2)
+                if (value.io.useParity == (short)EParity.Even)
                     cboFormat.SelectedIndex = 2;
-                else if (value.io.useParity == 1)
+                else if (value.io.useParity == (short)EParity.Odd)
                     cboFormat.SelectedIndex = 3;
                 else
                     cboFormat.SelectedIndex = 0;
@@ -434,7 +434,7 @@ namespace LANNOTRA
                 {
                     // ret keeps its value from the previous iteration if uart_Open throws, so the
                     // code shown in the message may belong to an earlier port.
-                    ret = IOAPI.uart_Open((Int16)temp.io.usePort, baud[temp.io.useBaudrate],
+                    ret = IOAPI.uart_Open(temp.io.usePort, baud[temp.io.useBaudrate],
                         (byte)temp.io.useDataBit, (byte)temp.io.useParity, (byte)temp.io.useStopBit);
                 }
                 catch (IOException ex)
@@ -450,7 +450,7 @@ namespace LANNOTRA
                 foreach (object item in loggerList)
                 {
                     temp = (LogPattern)item;
-                    IOAPI.uart_Close((Int16)temp.io.usePort);
+                    IOAPI.uart_Close(temp.io.usePort);
                     
                 }
                 ckErrorOnly.Enabled = true;
@@ -485,7 +485,7 @@ namespace LANNOTRA
 
             // Column order here must match the order in which LogContent is assembled below.
             string LogHead = "Time,CmdIndex,COM,Command,Response,ComparedStr,Interval,CompareMode,Result,SendCnt,ComparedErrorCnt,TimeoutCnt";
-            bool ret2 = false;
+            bool matched = false;
             bool getspan = false;
 
             string cmpResult = string.Empty;
@@ -560,12 +560,12 @@ namespace LANNOTRA
                         
                         //reset uart protocol and format
 
-                        IOAPI.uart_ChangeBaudrate((Int16)temp.io.usePort, baud[temp.io.useBaudrate]);
+                        IOAPI.uart_ChangeBaudrate(temp.io.usePort, baud[temp.io.useBaudrate]);
 
                         tempstr[0] = "COM" + temp.io.usePort.ToString();
                         LogContent += tempstr[0] + ",";
 
-                        IOAPI.uart_ChangeFormat((Int16)temp.io.usePort, (byte)temp.io.useDataBit, (byte)temp.io.useParity, (byte)temp.io.useStopBit);
+                        IOAPI.uart_ChangeFormat(temp.io.usePort, (byte)temp.io.useDataBit, (byte)temp.io.useParity, (byte)temp.io.useStopBit);
                         // Only DCON commands are sent and logged. Commands with other protocols
                         // never pass this check and produce nothing.
                         if (temp.io.useProtocol == PROTOCOL_DCON)
@@ -596,23 +596,23 @@ namespace LANNOTRA
                                 if (temp.compareMode)//match all character
                                 {
                                     if (cmpResult == temp.comparedStr)
-                                        ret2 = true;
+                                        matched = true;
                                     else
                                     {
                                         temp.errType = 1;
                                         temp.errorCnt++;
-                                        ret2 = false;
+                                        matched = false;
                                     }
                                 }
                                 else//match some character
                                 {
                                     if (cmpResult.IndexOf(temp.comparedStr) >= 0)
-                                        ret2 = true;
+                                        matched = true;
                                     else
                                     {
                                         temp.errType = 1;
                                         temp.errorCnt++;
-                                        ret2 = false;
+                                        matched = false;
                                     }
                                 }
 
@@ -626,7 +626,7 @@ namespace LANNOTRA
                                 LogContent += "Timeout Error" + ",";
 
                                 LogContent += tempstr[3] + ",";
-                                ret2 = false;
+                                matched = false;
                             }
 
                             tempstr[4] = temp.timespan.ToString();
@@ -636,7 +636,7 @@ namespace LANNOTRA
                                 LogContent += "Full Match" + ",";
                             else
                                 LogContent += "Partial Match" + ",";
-                            tempstr[5] = ret2.ToString();
+                            tempstr[5] = matched.ToString();
 
                             LogContent += tempstr[5] + ",";
 
@@ -837,7 +837,7 @@ namespace LANNOTRA
             runFlag = false;
             foreach (LogPattern temp in loggerList)
             {
-                IOAPI.uart_Close((Int16)temp.io.usePort);
+                IOAPI.uart_Close(temp.io.usePort);
             }
         }
 
@@ -884,11 +884,11 @@ namespace LANNOTRA
                         contLine += "ASCII,";
 
                     contLine += baud[temp.io.useBaudrate].ToString() + ",";
-                    if (temp.io.useStopBit == 2)
+                    if (temp.io.useStopBit == (short)EStopBit.Two)
                         contLine += "N82,";
-                    else if (temp.io.useParity == 2)
+                    else if (temp.io.useParity == (short)EParity.Even)
                         contLine += "E81,";
-                    else if (temp.io.useParity == 1)
+                    else if (temp.io.useParity == (short)EParity.Odd)
                         contLine += "O81,";
                     else
                         contLine += "N81,";
@@ -971,50 +971,50 @@ namespace LANNOTRA
 
                         // Rates not in this list fall back to index 6 (9600).
                         if (subs[2] == "115200")
-                            temp.io.useBaudrate = 10;
+                            temp.io.useBaudrate = (int)EBaudrate.B115200;
                         else if (subs[2] == "57600")
-                            temp.io.useBaudrate = 9;
+                            temp.io.useBaudrate = (int)EBaudrate.B57600;
                         else if (subs[2] == "38400")
-                            temp.io.useBaudrate = 8;
+                            temp.io.useBaudrate = (int)EBaudrate.B38400;
                         else if (subs[2] == "19200")
-                            temp.io.useBaudrate = 7;
+                            temp.io.useBaudrate = (int)EBaudrate.B19200;
                         else if (subs[2] == "9600")
-                            temp.io.useBaudrate = 6;
+                            temp.io.useBaudrate = (int)EBaudrate.B9600;
                         else if (subs[2] == "4800")
-                            temp.io.useBaudrate = 5;
+                            temp.io.useBaudrate = (int)EBaudrate.B4800;
                         else if (subs[2] == "2400")
-                            temp.io.useBaudrate = 4;
+                            temp.io.useBaudrate = (int)EBaudrate.B2400;
                         else if (subs[2] == "1200")
-                            temp.io.useBaudrate = 3;
+                            temp.io.useBaudrate = (int)EBaudrate.B1200;
                         else
-                            temp.io.useBaudrate = 6;
+                            temp.io.useBaudrate = (int)EBaudrate.B9600;
 
 
                         temp.io.useDataBit = 8;
                         if (subs[3]=="N81")//8N1
                         {
-                            temp.io.useParity = 0;
-                            temp.io.useStopBit = 1;
+                            temp.io.useParity = (short)EParity.None;
+                            temp.io.useStopBit = (short)EStopBit.One;
                         }
                         else if (subs[3]=="N82")//8N2
                         {
-                            temp.io.useParity = 0;
-                            temp.io.useStopBit = 2;
+                            temp.io.useParity = (short)EParity.None;
+                            temp.io.useStopBit = (short)EStopBit.Two;
                         }
                         else if (subs[3]=="E81")//8E1
                         {
-                            temp.io.useParity = 2;
-                            temp.io.useStopBit = 1;
+                            temp.io.useParity = (short)EParity.Even;
+                            temp.io.useStopBit = (short)EStopBit.One;
                         }
                         else if (subs[3] == "O81")//8O1
                         {
-                            temp.io.useParity = 1;
-                            temp.io.useStopBit = 1;
+                            temp.io.useParity = (short)EParity.Odd;
+                            temp.io.useStopBit = (short)EStopBit.One;
                         }
                         else
                         {
-                            temp.io.useParity = 0;
-                            temp.io.useStopBit = 1;
+                            temp.io.useParity = (short)EParity.None;
+                            temp.io.useStopBit = (short)EStopBit.One;
                         }
 
                         temp.io.useChecksum = Convert.ToInt16(subs[4]);
@@ -1112,15 +1112,15 @@ namespace LANNOTRA
             else
                 MessageBox.Show("Unknow Protocol " + io.useProtocol.ToString(), "Error");
 
-            if (io.useStopBit == 2)
+            if (io.useStopBit == (short)EStopBit.Two)
             {
                 cboFormat.SelectedIndex = 1;
             }
             else//1 parity,1 stopbit
             {
-                if (io.useParity == 2)
+                if (io.useParity == (short)EParity.Even)
                     cboFormat.SelectedIndex = 2;
-                else if (io.useParity == 1)
+                else if (io.useParity == (short)EParity.Odd)
                     cboFormat.SelectedIndex = 3;
                 else
                     cboFormat.SelectedIndex = 0;
@@ -1167,10 +1167,10 @@ namespace LANNOTRA
             // two hex digits of the byte sum are appended.
             if (io.useProtocol == PROTOCOL_DCON)
             {
-                string instctans = "!" + addr + io.module.ID;
+                string expectedReply = "!" + addr + io.module.ID;
 
-                byte[] data = IOAPI.Str2AscArr(instctans);
-                if (io.useChecksum == 1)
+                byte[] data = IOAPI.Str2AscArr(expectedReply);
+                if (io.useChecksum == (short)ECheckSum.Enable)
                 {
                     byte sum = 0;
                     for (int i = 0; i < data.Length; i++)
@@ -1180,11 +1180,11 @@ namespace LANNOTRA
                         sum += data[i];
                     }
                     sum &= 0xff;
-                    txtCmpResponse.Text = String.Format("{0}{1:X2}", instctans, sum);
+                    txtCmpResponse.Text = String.Format("{0}{1:X2}", expectedReply, sum);
                 }
                 else
                 {
-                    txtCmpResponse.Text = String.Format("{0}", instctans);
+                    txtCmpResponse.Text = String.Format("{0}", expectedReply);
                 }
             }
         }
