@@ -16,13 +16,13 @@ namespace LANNOTRA
         {
             try
             {
-                frmI8093W frmDemo = new frmI8093W(io);
-                frmDemo.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
-                if (frmDemo.ShowDialog() == DialogResult.OK)
+                frmI8093W frm = new frmI8093W(io);
+                frm.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
+                if (frm.ShowDialog() == DialogResult.OK)
                 {
                 }
                 // A form shown with ShowDialog is not disposed on close.
-                frmDemo.Dispose();
+                frm.Dispose();
             }
             catch (Exception ex)
             {

@@ -205,9 +205,7 @@ namespace LANNOTRA
 		}
 		private void DOButtonHandler(object sender,System.EventArgs e)
 		{
-			short rc=0;
 			short ichno=0;
-			short localslot=0;
 
 			// The channel index is parsed from the name "DO"+index, so the names must keep that
 			// form.

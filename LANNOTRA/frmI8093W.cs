@@ -121,7 +121,7 @@ namespace LANNOTRA
         {
             TextBox[] PresetTxts = { txtPreset0, txtPreset1, txtPreset2 };
             // Tag holds "0" to "2" and must match the order of the array above.
-            short i = (short)(Convert.ToInt16(((Button)sender).Tag));
+            short i = Convert.ToInt16(((Button)sender).Tag);
             // Convert.ToInt32 reads the text as base 16, as the label asks. Empty or non-hex text
             // throws before anything reaches the card.
             pac8093W.SetPreset(slotIndex, i, Convert.ToInt32(PresetTxts[i].Text, 16));
@@ -129,7 +129,7 @@ namespace LANNOTRA
 
         private void SetLatchIndex(object sender, EventArgs e)
         {
-            short i = (short)(Convert.ToInt16(((CheckBox)sender).Tag));
+            short i = Convert.ToInt16(((CheckBox)sender).Tag);
             CheckBox[] ckIndexLatchs = { ckLatch0, ckLatch1, ckLatch2 };
 
             if (ckIndexLatchs[i].Checked)
@@ -142,7 +142,7 @@ namespace LANNOTRA
         {
             int Ckstatus;
             CheckBox[] ckXORs = { ckXOR0, ckXOR1, ckXOR2 };
-            short i = (short)(Convert.ToInt16(((CheckBox)sender).Tag));
+            short i = Convert.ToInt16(((CheckBox)sender).Tag);
             if (ckXORs[i].Checked)
             {
                 Ckstatus = 1;
@@ -159,9 +159,9 @@ namespace LANNOTRA
         private void GetChannelXOR(short ch)
         {
             CheckBox[] ckXORs = { ckXOR0, ckXOR1, ckXOR2 };
-            int GetStatus = 0;
-            pac8093W.ReadXor(slotIndex, ch, ref GetStatus);
-            if (GetStatus == 0)
+            int xorStatus = 0;
+            pac8093W.ReadXor(slotIndex, ch, ref xorStatus);
+            if (xorStatus == 0)
             {
                 ckXORs[ch].Checked = false;
             }
@@ -195,32 +195,32 @@ namespace LANNOTRA
             int Latch = 0;
             // Index i in every array is channel i. The same ref variables are reused for each
             // channel.
-            TextBox[] ckCHs = { txtCH00, txtCH01, txtCH02 };
-            TextBox[] ckEnables = { txtEn0, txtEn1, txtEn2 };
-            TextBox[] ckLatchs = { txtL0, txtL1, txtL2 };
-            TextBox[] ckINDEXs = { txtZ0, txtZ1, txtZ2 };
-            TextBox[] ckFreqs = { txtFreq0, txtFreq1, txtFreq2 };
+            TextBox[] txtCHs = { txtCH00, txtCH01, txtCH02 };
+            TextBox[] txtEnables = { txtEn0, txtEn1, txtEn2 };
+            TextBox[] txtLatchs = { txtL0, txtL1, txtL2 };
+            TextBox[] txtIndexes = { txtZ0, txtZ1, txtZ2 };
+            TextBox[] txtFreqs = { txtFreq0, txtFreq1, txtFreq2 };
             int value = 0;
             float freq = 0;
             // Get counter
             for (short i = 0; i < 3; i++)
             {
                 pac8093W.ReadEncoder(slotIndex, i, ref value);
-                ckCHs[i].Text = value.ToString();
+                txtCHs[i].Text = value.ToString();
 
                 //Get Index last value
                 pac8093W.ReadIndex(slotIndex, i, ref Iv);
-                ckINDEXs[i].Text = Iv.ToString();
+                txtIndexes[i].Text = Iv.ToString();
 
                 //Get En latched value
                 pac8093W.GetIndexLatchStatus(slotIndex, i, ref En, ref Latch);
-                ckEnables[i].Text = En.ToString();
-                ckLatchs[i].Text = Latch.ToString();
+                txtEnables[i].Text = En.ToString();
+                txtLatchs[i].Text = Latch.ToString();
 
                 //Get Frequency
                 pac8093W.ReadFreq(slotIndex, i, ref freq);
 
-                ckFreqs[i].Text = freq.ToString();
+                txtFreqs[i].Text = freq.ToString();
 
             }
         }
