@@ -47,7 +47,7 @@ namespace LANNOTRA
         /// </summary>
         public CmdDebug cmdPtn;
         /// <summary>
-        /// The only field with no summary comment; the log this job writes to.
+        /// The log this command writes to, when it has a file of its own.
         /// </summary>
         public Log useLog;
         /// <summary>

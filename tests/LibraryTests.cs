@@ -8,7 +8,7 @@ using Xunit;
 
 namespace LANNOTRA.Tests
 {
-    // The parts that run without a serial line.
+    // The library code that runs without a serial line.
     public class LibraryTests
     {
         [Fact]
