@@ -261,7 +261,7 @@ namespace LANNOTRA
                     if (pnpString != string.Empty)
                     {
                         io.module.ID = pnpString;
-                        io.slotLocate = (short)slot;
+                        io.slotLocate = slot;
                         Document.LoadModuleINI(io.module.ID, ref io);
                         AddIOToSearchPort(io);
                     }
@@ -274,7 +274,7 @@ namespace LANNOTRA
                             // IDs shorter than four characters are treated as an empty slot.
                             if (strTemp != string.Empty && (strTemp.Length >= 4))
                             {
-                                io.slotLocate = (short)slot;
+                                io.slotLocate = slot;
                                 Document.LoadModuleINI(strTemp, ref io);
                                 AddIOToSearchPort(io);
                             }
